@@ -1,0 +1,88 @@
+using Tao.OpenGl;
+
+namespace Navigation
+{
+    /// <summary>
+    ///	Values for 'SpotReturn'
+    /// </summary>
+    public class NavigationAction : Controls.EnumBase
+    {
+
+        protected NavigationAction()
+        {
+        }
+
+        /// <summary>
+        /// Registering in Instances2 is what lets FromValue2 map an integer back to one of the
+        /// shared static instances.
+        /// </summary>
+        protected NavigationAction(int Value)
+        {
+            this.Value = Value;
+            Instances2.Add(this);
+        }
+
+        //--------------------	Items
+        protected static System.Collections.ArrayList Instances2 = new System.Collections.ArrayList();
+
+        //--------------------	Values
+        protected enum ActionKind
+        {
+            NotSet = -1,
+            None = 0,
+            Left = 1,
+            Right = 2,
+            Forward = 3,
+            Load = 4,
+            Count = 5,
+        }
+
+        /// <summary>
+        /// The values follow ActionKind, and Labels is offset by one, since index 0 holds "Not Set"
+        /// for -1.
+        /// </summary>
+        internal static readonly NavigationAction NotSet2 = new NavigationAction(-1);
+        internal static readonly NavigationAction EnumBase2 = new NavigationAction(0);
+        internal static readonly NavigationAction Left2 = new NavigationAction(1);
+        internal static readonly NavigationAction Right2 = new NavigationAction(2);
+        internal static readonly NavigationAction Forward2 = new NavigationAction(3);
+        internal static readonly NavigationAction Load2 = new NavigationAction(4);
+        protected static readonly string[] Labels = new string[] { "Not Set", "None", "Left", "Right", "Forward", "Load" };
+
+        public static explicit operator int(NavigationAction e)
+        {
+            return e.Value;
+        }
+
+        /// <summary>
+        /// Returns the shared instance for a value, or null if no instance has that value.
+        /// </summary>
+        public static NavigationAction FromValue2(int e)
+        {
+            foreach (NavigationAction f in Instances2)
+            {
+                if (f.Value == e)
+                {
+                    return f;
+                }
+            }
+            return null;
+        }
+
+        public static explicit operator string(NavigationAction e)
+        {
+            return "";
+        }
+
+        public override string ToString()
+        {
+            // Delegates to the explicit string conversion above, so this returns the same text.
+            return (string)this;
+        }
+
+        /// <summary>
+        /// Count2 leaves out NotSet and must match ActionKind.Count.
+        /// </summary>
+        public static readonly int Count2 = 5;
+    }
+}
