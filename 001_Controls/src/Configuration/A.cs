@@ -624,7 +624,7 @@ namespace Configuration
         /// <summary>
         /// Compare two version numbers.
         /// </summary>
-        public int CompareVersions(string f, string g)
+        public static int CompareVersions(string f, string g)
         {
             // Each version is wrapped in a two-item array with an empty second item, the shape the
             // comparer takes; a result of -1 means the first version is older.

@@ -186,7 +186,7 @@ namespace Controls
 			IsAttached = true;
 
 			// Set the current display number for OpenGL displays.
-			DisplayIndex = System.Int32.Parse(System.Windows.Forms.Screen.FromPoint(((System.Windows.Forms.Form) this.Parent).Location).DeviceName.Substring("\\\\.\\Display".Length));
+			DisplayIndex = DisplayRegistry.NumberOf(System.Windows.Forms.Screen.FromPoint(((System.Windows.Forms.Form) this.Parent).Location));
 
 			// The context must exist before the parent Move handler can fire, since that handler
 			// renders.
@@ -616,10 +616,10 @@ namespace Controls
 		protected virtual void OnParentMove(object sender, System.EventArgs e)
 		{
 			// Reinitialize the display number in case it's changed.
-			int newNum = System.Int32.Parse(System.Windows.Forms.Screen.FromPoint(((System.Windows.Forms.Form) sender).Location).DeviceName.Substring("\\\\.\\Display".Length));
+			int newNum = DisplayRegistry.NumberOf(System.Windows.Forms.Screen.FromPoint(((System.Windows.Forms.Form) sender).Location));
 
 			// Check if our main window doesn't span multiple monitors.
-			int checkNum = System.Int32.Parse(System.Windows.Forms.Screen.FromPoint(((System.Windows.Forms.Form) sender).Location + ((System.Windows.Forms.Form) sender).Size).DeviceName.Substring("\\\\.\\Display".Length));
+			int checkNum = DisplayRegistry.NumberOf(System.Windows.Forms.Screen.FromPoint(((System.Windows.Forms.Form) sender).Location + ((System.Windows.Forms.Form) sender).Size));
 
 			// Acts only when both window corners are on the same display and that display differs
 			// from the current one.
@@ -849,6 +849,14 @@ namespace Controls
 			OnMouseDown(e);
 		}
 
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			IsMouseDown = true;
+			LastMousePoint = new Point(e.X, e.Y);
+			OnGlMouseDown(new GlMouseEventArgs(e, base.Bounds.Width, base.Bounds.Height, PanX, PanY, Zoom));
+			base.OnMouseDown(e);
+		}
+
 		/// <summary>
 		/// Tell anybody who's interested that the mouse button was pressed.
 		/// </summary>
@@ -935,6 +943,37 @@ namespace Controls
 		private void Canvas_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 			OnMouseMove(e);
+		}
+
+		/// <summary>
+		/// The arrow keys move about the view, so they are not taken for moving the focus to another
+		/// control: they reach the key handlers.
+		/// </summary>
+		protected override bool ProcessDialogKey(Keys keyData)
+		{
+			switch(keyData)
+			{
+				case Keys.Up:
+				case Keys.Down:
+				case Keys.Left:
+				case Keys.Right:
+					return false;
+			}
+			return base.ProcessDialogKey(keyData);
+		}
+
+		/// <summary>
+		/// Each move restarts the wait for a hover and is reported as a Gl mouse move.
+		/// </summary>
+		protected override void OnMouseMove(MouseEventArgs e)
+		{
+			lock(this)
+			{
+				HoverPending = true;
+				HoverStartTime = DateTime.Now;
+			}
+			OnGlMouseMove(new GlMouseEventArgs(e, base.Bounds.Width, base.Bounds.Height, PanX, PanY, Zoom));
+			base.OnMouseMove(e);
 		}
 
 		/// <summary>

@@ -497,7 +497,7 @@ namespace Configuration
                 nameLength = System.Net.IPAddress.NetworkToHostOrder(nameLength);
                 position += wordSize;
 
-				entryName = System.Text.Encoding.UTF8.GetString(buffer, position, nameLength/4);
+				entryName = System.Text.Encoding.UTF8.GetString(buffer, position, nameLength);
 
                 position += nameLength;
                 int entryOffset = BitConverter.ToInt32(buffer, position);
@@ -909,7 +909,7 @@ namespace Configuration
 
         internal bool IsNotCurrentVersion()
         {
-            if (DocLoader.LoaderContext.A(this.version, FormatVersion) == 1)
+            if (Preferences2.CompareVersions(this.version, FormatVersion) == 1)
             {
                 return false;
             }

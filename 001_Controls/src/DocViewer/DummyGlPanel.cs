@@ -7,12 +7,12 @@ namespace DocViewer {
 	public class DummyGlPanel : GlPanel
 	{
 
-		private App.Preferences.f owner;	// reference to form
+		private App.Preferences.FileOpenOptions owner;	// reference to form
 		protected uint[] textures = new uint[2];
 		
 		private System.ComponentModel.IContainer components = null;
 
-		internal DummyGlPanel(App.Preferences.f newPanel)
+		internal DummyGlPanel(App.Preferences.FileOpenOptions newPanel)
 		{
 			owner = newPanel;
 			InitializeComponent();
@@ -84,7 +84,7 @@ namespace DocViewer {
 			
 			byte [] thing;
 			DecodedImage g = new ImageDecoder();
-			g.A("C:\\out.jpg", out thing, 64, 16);
+			g.DecodeFile("C:\\out.jpg", out thing, 64, 16);
 				
 			// Texture names belong to the current context; after a display change this runs again
 			// in the new context.

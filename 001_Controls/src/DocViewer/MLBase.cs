@@ -1,4 +1,5 @@
 using System;
+using FileOpenType = DocViewer.DocLoaderEventArgs.FileOpenType;
 
 namespace DocViewer
 {
@@ -6,6 +7,8 @@ namespace DocViewer
 	
 	internal sealed class DocLoaderEventArgs:EventArgs
 	{
+		internal enum FileOpenType { FOT_NONE, FOT_LocalFile, FOT_WebPath }
+
 		internal string Path;
 		internal FileOpenType Kind;
 
@@ -36,7 +39,7 @@ namespace DocViewer
 	/// Represents a means for loading document files in one instance of the viewer into another.  
 	/// </summary>
 	
-	internal sealed class DocLoader:
+	internal sealed partial class DocLoader:
 		System.MarshalByRefObject
 	{
 		///<summary>

@@ -88,7 +88,7 @@ namespace DocViewer
             
             if (isFirstInstance)
             {
-                Thread controllerThread = new Thread(new ThreadStart(new DocLoader.LoaderContext(this).aar));
+                Thread controllerThread = new Thread(new ThreadStart(new DocLoader.LoaderContext(this).Run));
 
                 controllerThread.Name = "MainController Thread";
                 controllerThread.Start();
@@ -126,7 +126,7 @@ namespace DocViewer
             if (isFirstInstance)
             {
                 RegistryKey key = Application.UserAppDataRegistry;
-                string subKey = key.Name.Substring(key.Name.IndexOf((char)Path.DirectorySeparatorChar) + 1);
+                string subKey = key.Name.Substring(key.Name.IndexOf('\\') + 1);
                 Registry.CurrentUser.DeleteSubKeyTree(subKey);
             }
 

@@ -104,7 +104,7 @@ namespace Spots
     {
       try
       {
-        return (values[Direction.LabelOf(direction) - 1]);
+        return (values[Direction.OrdinalOf(direction) - 1]);
       }
       catch (Exception me)
       {
@@ -122,7 +122,7 @@ namespace Spots
     {
       try
       {
-        return (altValues[Direction.LabelOf(direction) - 1]);
+        return (altValues[Direction.OrdinalOf(direction) - 1]);
       }
       catch (Exception me)
       {
@@ -156,7 +156,7 @@ namespace Spots
     {
       try
       {
-        return (directions[Direction.LabelOf(direction) - 1]);
+        return (directions[Direction.OrdinalOf(direction) - 1]);
       }
       catch (Exception me)
       {
@@ -272,7 +272,7 @@ namespace Spots
     {
       try
       {
-        values[Direction.LabelOf(direction)] = value;
+        values[Direction.OrdinalOf(direction) - 1] = value;
       }
       catch (Exception me)
       {
@@ -284,7 +284,7 @@ namespace Spots
     {
       try
       {
-        altValues[Direction.LabelOf(direction)] = value;
+        altValues[Direction.OrdinalOf(direction) - 1] = value;
       }
       catch (Exception me)
       {
@@ -316,7 +316,7 @@ namespace Spots
     {
       try
       {
-        directions[Direction.LabelOf(direction)] = target;
+        directions[Direction.OrdinalOf(direction) - 1] = target;
       }
       catch (Exception me)
       {

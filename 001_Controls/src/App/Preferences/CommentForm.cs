@@ -117,7 +117,7 @@ namespace App.Preferences
 		{
 			// Keys are forwarded only while the window is in the state set by SetSuppressed(true).
 			if(!IsSuppressed()) return;
-			irisArray.A(sender,e); 
+			irisArray.HandleKeyDown(sender,e); 
 		}
 
 		private delegate void SetTextCallback(string textessence);
@@ -129,7 +129,7 @@ namespace App.Preferences
 				textBox1.BeginInvoke(new SetTextCallback(this.ShowComment), new object[]{textessence});
 				return;
 			}
-			textBox1.Text = global::Layout.B.hl(textessence);
+			textBox1.Text = global::Layout.LineEndings.ToCrLf(textessence);
 			textBox1.SelectionStart=0;
 			textBox1.SelectionLength=0;
 		}
@@ -179,12 +179,12 @@ namespace App.Preferences
 			// so the same instance can be shown again.
 			e.Cancel=true;
 			if(!IsSuppressed()) return;
-			irisArray.pu.ToggleCommentWindow(this, new EventArgs());
+			irisArray.MainView.ToggleCommentWindow(this, new EventArgs());
 		}
 
 		private void CommentForm_Activated(object sender, System.EventArgs e)
 		{
-			irisArray.a(this);
+			irisArray.WindowActivated(this);
 		}
 
 

@@ -10,19 +10,19 @@ namespace App.Preferences
 		public bool isCompleted;
 		public bool isCancelled;
 		public string fileName;
-		public Document owner;
+		public ProjectManager owner;
 		public string localPath;
 		public string webPath;
 		public bool isResumable;
 
-		public DownloadEventArgs(DownloadInfo dI, Document owner)
+		public DownloadEventArgs(DownloadInfo dI, ProjectManager owner)
 		{
 			dataLength=dI.dataLength;
 			// TextNormalizer holds the count of bytes processed, as ToString shows.
 			bytesProcessed=dI.TextNormalizer;
 			isCompleted=dI.isCompleted;
-			// isCancelled takes the source's isResumable value, and isResumable is left false.
-			isCancelled=dI.isResumable;
+			isCancelled=dI.isCancelled;
+			isResumable=dI.isResumable;
 			fileName=dI.fileName;
 			this.owner=owner;
 			localPath=dI.localPath;
@@ -52,7 +52,7 @@ namespace App.Preferences
 		public bool isCancelled;
 		public bool isResumable;
 		public string fileName;
-		public C context;
+		public Downloader context;
 		public int bufferSize=1024;
 
 		public DownloadInfo()

@@ -24,7 +24,7 @@ public class GlBrowserView : GlPanel
 		AppController mn;
 
 		/// <summary>
-		/// Set in CreateContext: 85 when the display's xm is zero, otherwise that value.
+		/// Set in CreateContext: 85 when the display's refresh rate is zero, otherwise that value.
 		/// </summary>
 		float zoomspeed; //How fast the browser zooms
 		int bitmapWidth; 
@@ -112,12 +112,12 @@ public class GlBrowserView : GlPanel
 
 		public override void CreateContext() 
 		{
-			if(Displays.A(DisplayIndex).xm==0)
+			if(Displays.A(DisplayIndex).Refresh==0)
 			{
 				zoomspeed = 85.0f;
 			}else
 			{
-				zoomspeed = Displays.A(DisplayIndex).xm;
+				zoomspeed = Displays.A(DisplayIndex).Refresh;
 			}
 
 			bitmapWidth = 1024;
@@ -281,7 +281,7 @@ public class GlBrowserView : GlPanel
 				Render();
 
 				mv.SetInputLocked(false);
-				mn.a(true);
+				mn.SetWindowsInteractive(true);
 
 				return;
 			}
@@ -444,7 +444,7 @@ public class GlBrowserView : GlPanel
 			this.isActivated=false;
 
 			mv.SetInputLocked(false);
-			mn.a(true);
+			mn.SetWindowsInteractive(true);
 
 			// Sends a synthetic mouse move so the hotspot under a still cursor is picked up again
 			// after the page change.
@@ -540,9 +540,9 @@ public class GlBrowserView : GlPanel
 					}
 
 					float buttonHeight = 0.14f;
-					// Dividing by the value from A() keeps the button's shape independent of the
+					// Dividing by the project's aspect ratio keeps the button's shape independent of the
 					// viewport's proportions.
-					float buttonWidth = buttonHeight/mn.px.abj().zp().A();
+					float buttonWidth = buttonHeight/mn.projectManager.GetCurrentProject().GetAspectRatio().ToCode();
 					DrawTexturedQuad(centerX-buttonWidth/2.0f, centerY-buttonHeight/2.0f, centerX+buttonWidth/2.0f, centerY+buttonHeight/2.0f, TexCoords);
 					// Unbinding keeps following untextured quads from picking up the button image.
 					Gl.glBindTexture(TextureTarget,0);
@@ -561,7 +561,7 @@ public class GlBrowserView : GlPanel
 		}
 
 		/// <summary>
-		/// Reads an embedded image, converts it to 128x128 BGRA through vh.a and uploads it under
+		/// Reads an embedded image, converts it to 128x128 BGRA through the image decoder and uploads it under
 		/// the fixed texture id numBind (3 = photo, 4 = web), which DrawHotspots binds by number.
 		/// </summary>
 		private void ConvertHotspot(String hotspotName, byte[] hotspotHotspot, int numBind)
@@ -578,7 +578,7 @@ public class GlBrowserView : GlPanel
 			file.Read(buffer, 0, (int)file.Length);
 			file.Close();
 
-			mn.px.vh.a(buffer,hotspotName, out hotspotHotspot, 128, 32);
+			mn.projectManager.imageDecoder.Decode(buffer,hotspotName, out hotspotHotspot, 128, 32);
 
 			Gl.glBindTexture(TextureTarget, numBind);
 			Gl.glTexParameteri(TextureTarget, Gl.GL_TEXTURE_MIN_FILTER, TextureMinFilter);

@@ -68,7 +68,7 @@ namespace App.Preferences
 			{
 				Microsoft.Win32.RegistryKey key = Application.UserAppDataRegistry;
 				string filePath = (string)key.GetValue("path");
-				DocViewer.LoadKind type = (DocViewer.LoadKind)key.GetValue("type");
+				DocViewer.DocLoaderEventArgs.FileOpenType type = (DocViewer.DocLoaderEventArgs.FileOpenType)key.GetValue("type");
                 this.RelayData(this, new DocViewer.DocLoaderEventArgs(filePath, type));
 			}
 			//default handling

@@ -55,7 +55,7 @@ namespace App.Preferences
 		private float aspectRatio;
 
 		private int hoveredHotspot;
-		private SpotNode currentNode;
+		private ProjectRecord currentNode;
 
 		private Direction currentDirection;
 		private int layerIndex;
@@ -974,6 +974,7 @@ namespace App.Preferences
 		{
 			this.progressVisible = value;
 			this.downloadProgressBar.Visible = this.progressVisible;
+			this.downloadingLabel.Visible = this.progressVisible;
 		}
 		
 		internal void RaiseCenterRequest()
@@ -1104,7 +1105,7 @@ namespace App.Preferences
  
 			if (this.controller.aboutForm == null)
 			{
-				this.controller.aboutForm = new AboutForm(this.controller);
+				this.controller.aboutForm = new AboutDialog(this.controller);
 			}
 			this.controller.aboutForm.ShowDialog();
 		}
@@ -1284,8 +1285,8 @@ namespace App.Preferences
 				int index = this.HitTestHotspots(e);
 				if (this.previewMode == true)
 				{
-					this.controller.SetMapHighlight(this.currentNode.GetId());
-					this.pathBoxLabel.Text = this.currentNode.File.GetName();
+					this.controller.SetMapHighlight(this.currentNode.GetName());
+					this.pathBoxLabel.Text = this.currentNode.Shape.GetName();
 					// Cursor assignment is wrapped in try blocks throughout because the custom
 					// cursors come from files in the install directory.
 					try
@@ -1298,7 +1299,7 @@ namespace App.Preferences
 				else if (index >= 0)
 				{
 					string text = null;
-					HotSpot hotSpot = this.currentNode.File.GetHotSpots(this.currentDirection)[index];
+					HotSpot hotSpot = this.currentNode.Shape.GetHotSpots(this.currentDirection)[index];
 					SpotType spotType = hotSpot.Facing;
 					text = hotSpot.Link;
 					string spotText = hotSpot.Text;
@@ -1331,9 +1332,9 @@ namespace App.Preferences
 							this.pathBoxLabel.Text = "Error: No Point Selected.";
 							return;
 						}
-						int nodeIndex = this.controller.projectManager.GetCurrentProject().IndexOf(text);
-						SpotNode node = this.controller.projectManager.GetCurrentProject().GetNode(nodeIndex);
-						FlyFile file = node.File;
+						int nodeIndex = this.controller.projectManager.GetCurrentProject().IndexOfRecord(text);
+						ProjectRecord node = this.controller.projectManager.GetCurrentProject().GetRecordAt(nodeIndex);
+						FlyFile file = node.Shape;
 						if (file != null)
 						{
 							text = file.GetName();
@@ -1376,10 +1377,10 @@ namespace App.Preferences
 					catch (Exception)
 					{
 					}
-					this.controller.SetMapHighlight(this.currentNode.GetTargetId(this.currentDirection));
-					int targetIndex = this.controller.projectManager.GetCurrentProject().IndexOf(this.currentNode.GetTargetId(this.currentDirection));
-					SpotNode request = this.controller.projectManager.GetCurrentProject().GetNode(targetIndex);
-					FlyFile response = request.File;
+					this.controller.SetMapHighlight(this.currentNode.GetValue(this.currentDirection));
+					int targetIndex = this.controller.projectManager.GetCurrentProject().IndexOfRecord(this.currentNode.GetValue(this.currentDirection));
+					ProjectRecord request = this.controller.projectManager.GetCurrentProject().GetRecordAt(targetIndex);
+					FlyFile response = request.Shape;
 					if (response != null)
 					{
 						this.pathBoxLabel.Text = response.GetName();
@@ -1468,7 +1469,7 @@ namespace App.Preferences
 				int index = this.HitTestHotspots(e);
 				if (index >= 0)
 				{
-					HotSpot hotSpot = this.currentNode.File.GetHotSpots(this.currentDirection)[index];
+					HotSpot hotSpot = this.currentNode.Shape.GetHotSpots(this.currentDirection)[index];
 					// A hotspot without a link does nothing, unless it is an image or web spot,
 					// which act without one.
 					if (hotSpot.Link == null && EnumBase.NotEqual(hotSpot.Facing, SpotType.ImageSpot2) && EnumBase.NotEqual(hotSpot.Facing, SpotType.WebSpot2))
@@ -1497,7 +1498,7 @@ namespace App.Preferences
 					string spotText = hotSpot.Text;
 					if (spotText != null && EnumBase.Equal(hotSpot.Facing, SpotType.ImageSpot2))
 					{
-						this.Text = "Belvatia Viewer - " + this.currentNode.File.GetName() + " - " + spotText;
+						this.Text = "Belvatia Viewer - " + this.currentNode.Shape.GetName() + " - " + spotText;
 					}
 					this.controller.FollowLink(hotSpot.Link, hotSpot.Facing);
 				}
@@ -1527,7 +1528,7 @@ namespace App.Preferences
 		private int HitTestHotspots(GlMouseEventArgs e)
 		{
 			// A node without a file has no boxes, so the hover state is cleared.
-			if (this.currentNode.File == null)
+			if (this.currentNode.Shape == null)
 			{
 				this.hoveredHotspot = -1;
 				this.glViewport.SetSelectedHotspot(-1);
@@ -1536,9 +1537,9 @@ namespace App.Preferences
 
 			float x = e.GetGlX();
 			float y = e.GetGlY();
-			for (int i = 0; i < this.currentNode.File.GetBoxCount(this.currentDirection); i++)
+			for (int i = 0; i < this.currentNode.Shape.GetBoxCount(this.currentDirection); i++)
 			{
-				if (this.currentNode.File.GetHotSpots(this.currentDirection)[i].Contains(x, y) && EnumBase.NotEqual(this.currentNode.File.GetHotSpots(this.currentDirection)[i].Facing, SpotType.NotSet3))
+				if (this.currentNode.Shape.GetHotSpots(this.currentDirection)[i].Contains(x, y) && EnumBase.NotEqual(this.currentNode.Shape.GetHotSpots(this.currentDirection)[i].Facing, SpotType.NotSet3))
 				{
 					this.hoveredHotspot = i;
 					this.glViewport.SetSelectedHotspot(i);
@@ -1612,7 +1613,7 @@ namespace App.Preferences
 		
 		internal void FocusViewer(object sender, EventArgs e)
 		{
-			this.controller.viewerPanel.Focus();
+			this.controller.MainView.Focus();
 		}
 		
 		internal void FocusMap(object sender, EventArgs e)
@@ -1730,12 +1731,12 @@ namespace App.Preferences
 
 			// The same fixed "no target" id as in Navigate. Stepping forward from such a view does
 			// nothing.
-			if (this.currentNode.GetTargetId(this.currentDirection) == "99999999N999999999W")
+			if (this.currentNode.GetValue(this.currentDirection) == "99999999N999999999W")
 			{
 				return;
 			}
 
-			SpotNode node = this.controller.FindNode(this.currentNode.GetTargetId(this.currentDirection));
+			ProjectRecord node = this.controller.FindNode(this.currentNode.GetValue(this.currentDirection));
 			if (node == null)
 			{
 				return;
@@ -1746,12 +1747,12 @@ namespace App.Preferences
 			// The arrival direction is read from the node being left, before currentNode is
 			// replaced. Swapping these two lines would look up the direction on the destination
 			// node.
-			this.currentDirection = this.currentNode.GetArrivalDirection(this.currentDirection);
+			this.currentDirection = this.currentNode.GetDirection(this.currentDirection);
 			this.currentNode = node;
 			this.Navigate(NavigationAction.Forward2);
 		}
 		
-		internal void SetDocument(SpotNode node)
+		internal void SetDocument(ProjectRecord node)
 		{
 			this.SetDocumentAndLayer(node, Direction.North2);
 		}
@@ -1761,7 +1762,7 @@ namespace App.Preferences
 		/// early, or resyncs the map before reloading. Any other node is loaded fresh facing the
 		/// given direction.
 		/// </summary>
-		internal void SetDocumentAndLayer(SpotNode node, Direction direction)
+		internal void SetDocumentAndLayer(ProjectRecord node, Direction direction)
 		{
 			if (this.currentNode == node && this.currentNode != null)
 			{
@@ -1772,7 +1773,7 @@ namespace App.Preferences
 					return;
 				}
 				this.SetPreviewMode(false);
-				this.controller.SyncMap(this.currentDirection, this.currentNode.GetTargetId(this.currentDirection));
+				this.controller.SyncMap(this.currentDirection, this.currentNode.GetValue(this.currentDirection));
 			}
 			this.SetPreviewMode(false);
 			this.currentNode = node;
@@ -1784,7 +1785,7 @@ namespace App.Preferences
 		/// Moves straight to the node without the preview and map handling of SetDocumentAndLayer,
 		/// and loads it as a forward step.
 		/// </summary>
-		internal void SetDocumentSilently(SpotNode node, Direction direction)
+		internal void SetDocumentSilently(ProjectRecord node, Direction direction)
 		{
 			this.currentNode = node;
 			this.currentDirection = direction;
@@ -1823,20 +1824,20 @@ namespace App.Preferences
 			this.inputLocked = value;
 			if (!this.inputLocked)
 			{
-				this.controller.SyncMap(this.currentDirection, this.currentNode.GetTargetId(this.currentDirection));
+				this.controller.SyncMap(this.currentDirection, this.currentNode.GetValue(this.currentDirection));
 				if (!this.previewMode)
 				{
 					this.CopyHotspots();
-					if (this.currentNode.File.GetComment(this.currentDirection) != null)
+					if (this.currentNode.Shape.GetComment(this.currentDirection) != null)
 					{
-						this.controller.commentForm.ShowComment(this.currentNode.File.GetComment(this.currentDirection));
+						this.controller.commentForm.ShowComment(this.currentNode.Shape.GetComment(this.currentDirection));
 					}
 					else
 					{
 						this.controller.commentForm.ShowComment("");
 					}
-					string text = this.currentNode.File.GetViewName(this.currentDirection);
-					this.Text = "Belvatia Viewer - " + this.currentNode.File.GetName() + " - " + text;
+					string text = this.currentNode.Shape.GetViewName(this.currentDirection);
+					this.Text = "Belvatia Viewer - " + this.currentNode.Shape.GetName() + " - " + text;
 				}
 			}
 		}
@@ -1909,7 +1910,7 @@ namespace App.Preferences
 			}
 			// A node whose target id in the current direction equals this fixed id has no forward
 			// link, so forward clicks and the forward cursor are disabled for that view.
-			if (this.currentNode.GetTargetId(this.currentDirection) == "99999999N999999999W")
+			if (this.currentNode.GetValue(this.currentDirection) == "99999999N999999999W")
 			{
 				this.canMoveForward = false;
 			}
@@ -1932,8 +1933,8 @@ namespace App.Preferences
 			while (EnumBase.Equal(this.pendingAction, NavigationAction.EnumBase2))
 			{
 			}
-			this.hotspotCount = this.currentNode.File.GetBoxCount(this.currentDirection);
-			this.glViewport.SetHotspots(this.currentNode.File.GetHotSpots(this.currentDirection), this.hotspotCount);
+			this.hotspotCount = this.currentNode.Shape.GetBoxCount(this.currentDirection);
+			this.glViewport.SetHotspots(this.currentNode.Shape.GetHotSpots(this.currentDirection), this.hotspotCount);
 			if (this.hotspotCount > 0)
 			{
 				this.glViewport.SetInteractive(true);
@@ -1982,7 +1983,7 @@ namespace App.Preferences
 				return;
 			}
  
-			HotSpot[] array = this.currentNode.File.GetHotSpots(this.currentDirection);
+			HotSpot[] array = this.currentNode.Shape.GetHotSpots(this.currentDirection);
 			for (int i = 0; i < this.hotspotCount; i++)
 			{
 				this.hotspotCopies[i] = new HotSpot();
@@ -2072,12 +2073,12 @@ namespace App.Preferences
 		internal void RebuildRecentMenu()
 		{
 			// With an empty list the submenu is only disabled. Its old items are left in place.
-			if (this.controller.recentFiles.Items.Count < 1)
+			if (this.controller.preferences.RecentFiles.Count < 1)
 			{
 				this.openRecentMenuItem.Enabled = false;
 				return;
 			}
-			int count = this.controller.recentFiles.Items.Count;
+			int count = this.controller.preferences.RecentFiles.Count;
 			// The submenu is rebuilt as the Clear item, a separator, then one numbered item per
 			// recent file. The +2 offset ties each item's Index to its list position, for example
 			// Index 4 is list entry 2, labelled "&3".
@@ -2088,7 +2089,7 @@ namespace App.Preferences
 			{
 				System.Windows.Forms.MenuItem menuItem = new System.Windows.Forms.MenuItem();
 				menuItem.Index = i + 2;
-				menuItem.Text = "&" + (i + 1).ToString() + " - " + this.controller.recentFiles.Items[i];
+				menuItem.Text = "&" + (i + 1).ToString() + " - " + this.controller.preferences.RecentFiles[i];
 				menuItem.Click += new System.EventHandler(this.RecentItem_Click);
 				menuItems[i + 2] = menuItem;
 			}
@@ -2109,7 +2110,7 @@ namespace App.Preferences
 			// Relies on the +2 layout built by RebuildRecentMenu to map the clicked item back to
 			// its list entry.
 			int i = menuItem.Index - 2;
-			this.controller.OpenDocument((string)this.controller.recentFiles.Items[i], true);
+			this.controller.OpenDocument((string)this.controller.preferences.RecentFiles[i], true);
 		}
 		
 		private void ClearRecent_Click(object sender, EventArgs e)
@@ -2119,8 +2120,8 @@ namespace App.Preferences
 				return;
 			}
 
-			this.controller.recentFiles.Clear();
-			this.controller.recentFiles.Save(this.controller.recentListPath);
+			this.controller.preferences.ClearRecentFiles();
+			this.controller.preferences.Save(this.controller.preferencesPath);
 			this.controller.RefreshRecentMenus();
 		}
 		
@@ -2214,8 +2215,8 @@ namespace App.Preferences
             public uint flags;
         }
 
-        internal delegate void ContentChangedHandler(SpotNode node, Direction direction);
-        internal delegate void ContentHandler(SpotNode node);
+        internal delegate void ContentChangedHandler(ProjectRecord node, Direction direction);
+        internal delegate void ContentHandler(ProjectRecord node);
         private delegate void SetProgressDelegate(short value);
         private delegate void AdvanceProgressDelegate(short value);
 	}

@@ -449,7 +449,7 @@ namespace Mapping.Documents
 
       // pass the data to the compression utility
       // then read it into a byte[]
-      IntPtr returnData = NativeMethods.Compress(data, (uint)length, false);
+      IntPtr returnData = ReadOnlyBuffer.WrapUnmanagedMemory(data, (uint)length, false);
       byte[] stringData = new byte[length];
       Marshal.Copy(returnData, stringData, 0, length);
 
@@ -679,7 +679,7 @@ namespace Mapping.Documents
       length = uftblk.Length;
 
       // get a pointer to the UTF-8 string...		
-      IntPtr returnData = NativeMethods.Compress(uftblk, (uint)length, true);
+      IntPtr returnData = ReadOnlyBuffer.WrapUnmanagedMemory(uftblk, (uint)length, true);
       byte[] stringData = new byte[length];
       Marshal.Copy(returnData, stringData, 0, length);
 
@@ -751,7 +751,7 @@ namespace Mapping.Documents
     internal bool IsVersionSupported()
     {
       // can this file version be read?
-      return ((AppController.CompareVersions(fileVersion, ProjectDocument.Version) == 1)) ? false : true;
+      return ((Preferences2.CompareVersions(fileVersion, ProjectDocument.Version) == 1)) ? false : true;
     }
 
 
