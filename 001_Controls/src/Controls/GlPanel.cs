@@ -489,6 +489,7 @@ namespace Controls
 		internal virtual void Present()
 		{			
 			Gdi.SwapBuffers(DeviceContext);
+			OnGlFrameRendered(new ClickArgs(Control.MouseButtons));
 		}
 
 		/// <summary>
@@ -581,6 +582,8 @@ namespace Controls
 			this.Canvas.MouseMove += new System.Windows.Forms.MouseEventHandler(this.Canvas_MouseMove);
 			this.Canvas.MouseLeave += new System.EventHandler(this.Canvas_MouseLeave);
 			this.Canvas.MouseDown += new System.Windows.Forms.MouseEventHandler(this.Canvas_MouseDown);
+			this.Canvas.Click += new System.EventHandler(this.Canvas_Click);
+			this.Canvas.DoubleClick += new System.EventHandler(this.Canvas_DoubleClick);
 			// 
 			// NoGlLabel
 			// 
@@ -656,6 +659,8 @@ namespace Controls
 				this.Canvas.MouseMove +=new MouseEventHandler(this.Canvas_MouseMove);
 				this.Canvas.MouseLeave +=new EventHandler(this.Canvas_MouseLeave);
 				this.Canvas.MouseDown +=new MouseEventHandler(this.Canvas_MouseDown);
+				this.Canvas.Click += new EventHandler(this.Canvas_Click);
+				this.Canvas.DoubleClick += new EventHandler(this.Canvas_DoubleClick);
 
 				this.Controls.Add(this.Canvas);
 
@@ -1092,6 +1097,16 @@ namespace Controls
 			GlMouseEventArgs args = new GlMouseEventArgs(Control.MouseButtons, 1, Control.MousePosition.X, Control.MousePosition.Y, 0, base.Bounds.Width, base.Bounds.Height, PanX, PanY, Zoom);
 			OnGlClick(args);
 			base.OnClick(e);
+		}
+
+		private void Canvas_Click(object sender, System.EventArgs e)
+		{
+			OnClick(e);
+		}
+
+		private void Canvas_DoubleClick(object sender, System.EventArgs e)
+		{
+			OnDoubleClick(e);
 		}
 
 		protected virtual void OnGlClick(GlMouseEventArgs eventArgs)

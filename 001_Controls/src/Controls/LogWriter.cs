@@ -52,6 +52,7 @@ namespace Controls
 		//constructor
 		public LogWriter()
 		{
+			frm = new DebugWindow();
 		}
 
 		//write a string

@@ -546,7 +546,7 @@ namespace Configuration
                 int buflen = buffer.Length;
                 for (int i = 0; i < entryNames.Count; i++)
                 {
-                    char[] nameChars = ((String)entryNames[i]).ToCharArray();
+                    byte[] nameChars = System.Text.Encoding.UTF8.GetBytes((String)entryNames[i]);
                     int netLength;
                     int nameLength = nameChars.Length;
                     int entryOffset = offset;

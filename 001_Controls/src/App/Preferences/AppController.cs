@@ -135,12 +135,16 @@ namespace App.Preferences
 			MainView.ShowWindow();
 			MainView.glViewport.Focus();
 			MainView.Size = new Size(648, (int)(640 / project.GetAspectRatio().ToCode()) + 76);
+			if (GetBounds(preferences.BrowserWindow, project.GetAspectRatio()) == null)
+			{
+				ArrangeWindows(MainView);
+			}
 			ApplyLayout(project.GetAspectRatio());
 			mapForm.SetProject(project);
 
 			if (addToRecent)
 			{
-				preferences.AddRecentFile(path);
+				preferences.AddRecentFile(Path.GetFullPath(path));
 				preferences.Save(preferencesPath);
 				RefreshRecentMenus();
 			}
@@ -149,11 +153,20 @@ namespace App.Preferences
 		}
 
 		/// <summary>
-		/// Back to the state before any project was opened.
+		/// Back to the state before any project was opened: the side windows are hidden and the
+		/// document menus disabled.
 		/// </summary>
 		internal void CloseDocument(ProjectDocument closed)
 		{
 			SaveLayout(closed.GetAspectRatio());
+			if (MainView.mapWindowMenu.Checked)
+			{
+				MainView.ToggleMapWindow(this, EventArgs.Empty);
+			}
+			if (MainView.commentWindowMenu.Checked)
+			{
+				MainView.ToggleCommentWindow(this, EventArgs.Empty);
+			}
 			currentNode = null;
 			mapForm.SetProject(null);
 			MainView.SetMenusEnabled(false);
@@ -309,13 +322,13 @@ namespace App.Preferences
 
 		/// <summary>
 		/// While a page loads, every window refuses input; the viewer calls this with true once the page
-		/// is shown, possibly from its drawing thread.
+		/// is shown, possibly from its drawing thread, which waits until the windows take input again.
 		/// </summary>
 		internal void SetWindowsInteractive(bool value)
 		{
 			if (MainView.InvokeRequired)
 			{
-				MainView.BeginInvoke(new InteractiveHandler(SetWindowsInteractive), new object[] { value });
+				MainView.Invoke(new InteractiveHandler(SetWindowsInteractive), new object[] { value });
 				return;
 			}
 			MainView.SetInteractive(value);

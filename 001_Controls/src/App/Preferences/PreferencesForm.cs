@@ -66,10 +66,10 @@ namespace App.Preferences
 			this.SuspendLayout();
 
 			this.transTimeLabel.Location = new Point(8, 12);
-			this.transTimeLabel.Size = new Size(190, 16);
-			this.transTimeLabel.Text = "Transition time (tenths of a second):";
-			this.transTimeBox.Location = new Point(208, 8);
-			this.transTimeBox.Width = 80;
+			this.transTimeLabel.Size = new Size(210, 16);
+			this.transTimeLabel.Text = "Transition time (1/10 s):";
+			this.transTimeBox.Location = new Point(222, 8);
+			this.transTimeBox.Width = 150;
 			this.transTimeBox.Minimum = 1;
 			this.transTimeBox.Maximum = 100;
 
@@ -78,44 +78,44 @@ namespace App.Preferences
 			for (int i = 0; i < checks.Length; i++)
 			{
 				checks[i].Location = new Point(8, 36 + 22 * i);
-				checks[i].Size = new Size(280, 20);
+				checks[i].Size = new Size(364, 20);
 				checks[i].Text = texts[i];
 			}
 
 			this.clearCacheLabel.Location = new Point(8, 216);
-			this.clearCacheLabel.Size = new Size(110, 16);
+			this.clearCacheLabel.Size = new Size(210, 16);
 			this.clearCacheLabel.Text = "Clear the cache:";
 			this.clearCacheBox.DropDownStyle = ComboBoxStyle.DropDownList;
 			this.clearCacheBox.Items.AddRange(new object[] { "Never", "On quit", "When a project closes", "At start" });
-			this.clearCacheBox.Location = new Point(128, 212);
-			this.clearCacheBox.Size = new Size(160, 21);
+			this.clearCacheBox.Location = new Point(222, 212);
+			this.clearCacheBox.Size = new Size(150, 21);
 			this.recentFilesLabel.Location = new Point(8, 244);
-			this.recentFilesLabel.Size = new Size(190, 16);
+			this.recentFilesLabel.Size = new Size(210, 16);
 			this.recentFilesLabel.Text = "Recent files to remember:";
-			this.recentFilesBox.Location = new Point(208, 240);
-			this.recentFilesBox.Width = 80;
+			this.recentFilesBox.Location = new Point(222, 240);
+			this.recentFilesBox.Width = 150;
 			this.recentFilesBox.Minimum = 0;
 			this.recentFilesBox.Maximum = 20;
 			this.recentUrlsLabel.Location = new Point(8, 270);
-			this.recentUrlsLabel.Size = new Size(190, 16);
+			this.recentUrlsLabel.Size = new Size(210, 16);
 			this.recentUrlsLabel.Text = "Recent addresses to remember:";
-			this.recentUrlsBox.Location = new Point(208, 266);
-			this.recentUrlsBox.Width = 80;
+			this.recentUrlsBox.Location = new Point(222, 266);
+			this.recentUrlsBox.Width = 150;
 			this.recentUrlsBox.Minimum = 0;
 			this.recentUrlsBox.Maximum = 20;
 
-			this.okButton.Location = new Point(132, 300);
+			this.okButton.Location = new Point(216, 300);
 			this.okButton.Size = new Size(75, 24);
 			this.okButton.Text = "OK";
 			this.okButton.Click += new EventHandler(this.OkButton_Click);
 			this.cancelButton.DialogResult = DialogResult.Cancel;
-			this.cancelButton.Location = new Point(213, 300);
+			this.cancelButton.Location = new Point(297, 300);
 			this.cancelButton.Size = new Size(75, 24);
 			this.cancelButton.Text = "Cancel";
 
 			this.AcceptButton = this.okButton;
 			this.CancelButton = this.cancelButton;
-			this.ClientSize = new Size(296, 332);
+			this.ClientSize = new Size(380, 332);
 			this.Controls.Add(this.transTimeLabel);
 			this.Controls.Add(this.transTimeBox);
 			this.Controls.AddRange(checks);
