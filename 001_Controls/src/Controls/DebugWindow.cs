@@ -48,9 +48,9 @@ namespace Controls
 			{
 				listBox.Items.RemoveAt(0);
 			}
-			// Bare "\n" becomes the platform newline; an existing "\r\n" first becomes "\r\r\n",
-			// which the next step folds back to "\r\n".
-			text = text.Replace("\n", System.Environment.NewLine);
+			// Bare "\n" becomes "\r\n"; an existing "\r\n" first becomes "\r\r\n", which the next
+			// step folds back to "\r\n".
+			text = text.Replace("\n", "\r\n");
 			text = text.Replace("\r\r", "\r");
 			if (text.Length >= 2)
 			{

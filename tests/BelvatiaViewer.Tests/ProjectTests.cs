@@ -1,0 +1,174 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Configuration;
+using Controls;
+using Navigation;
+using Xunit;
+
+public class ProjectTests
+{
+    const string FountainSquare = "37774000N122419000W";
+    const string EastGarden = "37774500N122418500W";
+
+    [Fact]
+    public void OpeningAProjectShowsItsStartupViewAndAddsItToTheRecentMenu()
+    {
+        using (Viewer viewer = new Viewer())
+        {
+            viewer.Open();
+            Assert.Equal("Belvatia Viewer - Fountain Square - North", viewer.Title);
+            Assert.Equal("The fountain, with the north gate behind it.", viewer.Comment);
+            Assert.True(viewer.View.AreMenusEnabled());
+            Assert.True(viewer.View.glViewport.Visible);
+            Assert.Equal(Viewer.Sample, viewer.Controller.preferences.RecentFiles[0]);
+            MenuItem recent = viewer.View.Menu.MenuItems[0].MenuItems[2];
+            Assert.Equal("&1 - " + Viewer.Sample, recent.MenuItems[2].Text);
+        }
+    }
+
+    [Fact]
+    public void ForwardClicksTurnsAndKeysWalkThroughTheProject()
+    {
+        using (Viewer viewer = new Viewer())
+        {
+            viewer.Open();
+            viewer.Click(0f, 0f);
+            Assert.True(viewer.Shows("Belvatia Viewer - North Gate - North"));
+            viewer.Click(0.9f, 0f);
+            Assert.True(viewer.Shows("Belvatia Viewer - North Gate - East"));
+            viewer.Controller.HandleKeyDown(viewer.View, new KeyEventArgs(Keys.Up));
+            Assert.True(viewer.Shows("Belvatia Viewer - East Garden - East"));
+            Assert.Equal("Tulips.", viewer.Comment);
+            viewer.Controller.HandleKeyDown(viewer.View, new KeyEventArgs(Keys.Left));
+            Assert.True(viewer.Shows("Belvatia Viewer - East Garden - North"));
+        }
+    }
+
+    [Fact]
+    public void HotspotsShowCommentsJumpToPointsAndOpenLinks()
+    {
+        using (Viewer viewer = new Viewer())
+        {
+            viewer.Open();
+            viewer.Click(-0.45f, -0.45f);
+            Assert.Equal("Belvatia Viewer - Fountain Square - Fountain detail", viewer.Title);
+            Assert.Equal("Carved in 1890.\r\nRestored in 1990.", viewer.Comment);
+
+            viewer.Click(0f, 0.45f);
+            Assert.Equal(new[] { "http://www.example.com/fountain.html" }, viewer.Links);
+
+            viewer.Click(0.45f, -0.45f);
+            Assert.True(viewer.Shows("Belvatia Viewer - East Garden - North"));
+        }
+    }
+
+    [Fact]
+    public void AViewWithoutATargetCannotStepForward()
+    {
+        using (Viewer viewer = new Viewer())
+        {
+            viewer.Open();
+            viewer.View.SetDocumentAndLayer(viewer.Controller.FindNode(FountainSquare), Direction.East2);
+            Assert.Equal("Belvatia Viewer - Fountain Square - East", viewer.Title);
+            viewer.Click(0f, 0f);
+            viewer.View.GoToStartupPoint();
+            Assert.False(Viewer.Pump(() => viewer.Title != "Belvatia Viewer - Fountain Square - East"));
+        }
+    }
+
+    [Fact]
+    public void StartupPointInfoCloseAndRecentReopen()
+    {
+        using (Viewer viewer = new Viewer())
+        {
+            viewer.Open();
+            viewer.Controller.FollowLink(EastGarden, Spots.SpotType.PointSpotWest);
+            Assert.True(viewer.Shows("Belvatia Viewer - East Garden - West"));
+            viewer.Controller.GoToStartupPoint();
+            Assert.Equal("Belvatia Viewer - Fountain Square - North", viewer.Title);
+
+            string facts = viewer.Controller.projectInfo.GetFacts();
+            Assert.Contains("Name: Sample Walk", facts);
+            Assert.Contains("Points: 3", facts);
+            Assert.Contains("File version: 1.0", facts);
+            Assert.Contains("Aspect ratio: 1.5", facts);
+
+            viewer.View.CloseDocument(viewer.View, EventArgs.Empty);
+            Assert.Null(viewer.Controller.projectManager.GetCurrentProject());
+            Assert.False(viewer.View.AreMenusEnabled());
+            Assert.Equal("Belvatia Viewer", viewer.Title);
+            Assert.True(((Panel)Viewer.Field(viewer.View, "welcomePanel")).Visible);
+
+            MenuItem recent = viewer.View.Menu.MenuItems[0].MenuItems[2];
+            recent.MenuItems[2].PerformClick();
+            Assert.Equal("Belvatia Viewer - Fountain Square - North", viewer.Title);
+
+            recent.MenuItems[0].PerformClick();
+            Assert.Empty(viewer.Controller.preferences.RecentFiles);
+            Assert.DoesNotContain(Viewer.Sample, File.ReadAllText(viewer.Controller.preferencesPath));
+        }
+    }
+
+    /// <summary>A copy of the sample archive with one entry replaced or renamed.</summary>
+    static string Variant(string folder, string entry, string xml, string rename)
+    {
+        ResourceArchive archive = new ResourceArchive(Viewer.Sample);
+        archive.LoadArchive();
+        if (xml != null)
+        {
+            byte[] data = System.Text.Encoding.UTF8.GetBytes(xml);
+            archive.PutEntry(data, data.Length, entry);
+        }
+        if (rename != null) archive.RenameEntry(entry, rename);
+        string path = Path.Combine(folder, Guid.NewGuid().ToString("N") + ".bvp");
+        archive.SetPath(path);
+        Assert.True(archive.Save());
+        return path;
+    }
+
+    static string ProjectXml(string version)
+    {
+        ResourceArchive archive = new ResourceArchive(Viewer.Sample);
+        archive.LoadArchive();
+        int length;
+        return System.Text.Encoding.UTF8.GetString(archive.FindFlyData(out length)).Replace("<version>1.0</version>", "<version>" + version + "</version>");
+    }
+
+    [Fact]
+    public void FilesThatAreNotProjectsAreRefusedAndTheOpenProjectStays()
+    {
+        using (Viewer viewer = new Viewer())
+        {
+            viewer.Open();
+            App.Preferences.ProjectManager manager = viewer.Controller.projectManager;
+            object open = manager.GetCurrentProject();
+
+            Assert.Contains("could not be read", manager.Load(Path.Combine(viewer.Folder, "missing.bvp")));
+            Assert.Contains("could not be read", manager.Load(viewer.Controller.preferencesPath));
+            Assert.Contains("is not a Belvatia project", manager.Load(Variant(viewer.Folder, "sample.flys", "<point><filetype>flyfile</filetype></point>", null)));
+            Assert.Contains("newer version", manager.Load(Variant(viewer.Folder, "sample.flys", ProjectXml("2.0"), null)));
+            Assert.Contains("lacks the file of point " + EastGarden, manager.Load(Variant(viewer.Folder, EastGarden, null, "elsewhere")));
+            Assert.Same(open, manager.GetCurrentProject());
+
+            Assert.Null(manager.Load(Variant(viewer.Folder, "sample.flys", ProjectXml("0.9"), null)));
+        }
+    }
+
+    [Fact]
+    public void ImagesDecodeToSquarePagesOfEitherDepth()
+    {
+        byte[] png = File.ReadAllBytes(Path.Combine(Viewer.Repo, "001_Controls/src/App/Preferences/Images/logo.png"));
+        byte[] pixels;
+        ImageDecoder decoder = new ImageDecoder();
+        Assert.True(decoder.Decode(png, "logo.png", out pixels, 64, 32));
+        Assert.Equal(64 * 64 * 4, pixels.Length);
+        Assert.Equal(new byte[] { 255, 255, 255, 255 }, pixels.Take(4));
+        Assert.True(decoder.Decode(png, "logo.png", out pixels, 64, 16));
+        Assert.Equal(64 * 64 * 2, pixels.Length);
+        Assert.Equal(new byte[] { 0xFF, 0xFF }, pixels.Take(2));
+        Assert.False(decoder.Decode(new byte[] { 1, 2, 3 }, "broken", out pixels, 64, 32));
+        Assert.False(decoder.DecodeFile(Path.Combine(Viewer.Repo, "no-such.png"), out pixels, 64, 32));
+    }
+}
