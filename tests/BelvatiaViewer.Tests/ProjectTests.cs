@@ -149,6 +149,7 @@ public class ProjectTests
             Assert.Contains("could not be read", manager.Load(viewer.Controller.preferencesPath));
             Assert.Contains("is not a Belvatia project", manager.Load(Variant(viewer.Folder, "sample.flys", "<point><filetype>flyfile</filetype></point>", null)));
             Assert.Contains("newer version", manager.Load(Variant(viewer.Folder, "sample.flys", ProjectXml("2.0"), null)));
+            Assert.Contains("has no startup point", manager.Load(Variant(viewer.Folder, "sample.flys", ProjectXml("1.0").Replace("<name>" + FountainSquare, "<name>" + EastGarden + "X"), null)));
             Assert.Contains("lacks the file of point " + EastGarden, manager.Load(Variant(viewer.Folder, EastGarden, null, "elsewhere")));
             Assert.Same(open, manager.GetCurrentProject());
 

@@ -134,7 +134,9 @@ namespace App.Preferences
 			MainView.SetMenusEnabled(true);
 			MainView.ShowWindow();
 			MainView.glViewport.Focus();
-			MainView.Size = new Size(648, (int)(640 / project.GetAspectRatio().ToCode()) + 76);
+			// The default size: 648 wide, the height following the project's ratio, with the chrome
+			// ShowWindow counts (8 across, 76 down).
+			MainView.Size = new Size(648, (int)((648 - 8) / project.GetAspectRatio().ToCode()) + 76);
 			if (GetBounds(preferences.BrowserWindow, project.GetAspectRatio()) == null)
 			{
 				ArrangeWindows(MainView);

@@ -99,7 +99,7 @@ namespace App.Preferences
 				{
 					return name + " was made for a newer version of Belvatia Viewer (file version " + project.GetFileVersion() + ").";
 				}
-				if (project.GetDefaultName() == null)
+				if (project.IndexOfRecord(project.GetDefaultName()) < 0)
 				{
 					return name + " has no startup point.";
 				}
