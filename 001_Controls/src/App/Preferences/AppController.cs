@@ -66,8 +66,6 @@ namespace App.Preferences
 			MainView.autoCenter = preferences.ShowStartupScreen;
 			toolbarForm.Show();
 			MainView.ShowWindow();
-			toolbarForm.Location = MainView.Location;
-			toolbarForm.Width = MainView.Width;
 			RefreshRecentMenus();
 			SetWindowsInteractive(true);
 		}
