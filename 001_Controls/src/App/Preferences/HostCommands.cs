@@ -6,11 +6,8 @@ namespace App.Preferences
 	/// </summary>
 	internal class PairStore
 	{
-		private AppController controller;
-
 		internal PairStore(AppController controller)
 		{
-			this.controller = controller;
 		}
 
 		internal void Store(string name, string value)
@@ -26,11 +23,8 @@ namespace App.Preferences
 	/// </summary>
 	internal class CommandRunner
 	{
-		private AppController controller;
-
 		internal CommandRunner(AppController controller)
 		{
-			this.controller = controller;
 		}
 
 		internal void Run(string command)
