@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -17,11 +18,17 @@ public class ProjectTests
     {
         using (Viewer viewer = new Viewer())
         {
+            // The hidden view gets its window while the welcome panel shows (its canvas paints).
+            Viewer.Pump(() => viewer.View.glViewport.IsHandleCreated);
             viewer.Open();
             Assert.Equal("Belvatia Viewer - Fountain Square - North", viewer.Title);
             Assert.Equal("The fountain, with the north gate behind it.", viewer.Comment);
             Assert.True(viewer.View.AreMenusEnabled());
             Assert.True(viewer.View.glViewport.Visible);
+            // Real clicks reach the canvas only when its window lies in the view's, below the menu bar.
+            Control canvas = (Control)Viewer.Field(viewer.View.glViewport, "Canvas");
+            Assert.True(Viewer.Pump(() => viewer.View.glViewport.PointToScreen(Point.Empty).Y > 0));
+            Assert.Equal(viewer.View.glViewport.PointToScreen(Point.Empty), canvas.PointToScreen(Point.Empty));
             Assert.Equal(Viewer.Sample, viewer.Controller.preferences.RecentFiles[0]);
             MenuItem recent = viewer.View.Menu.MenuItems[0].MenuItems[2];
             Assert.Equal("&1 - " + Viewer.Sample, recent.MenuItems[2].Text);

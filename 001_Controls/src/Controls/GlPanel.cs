@@ -1165,6 +1165,11 @@ namespace Controls
 
 		private void GlPanel_Load(object sender, System.EventArgs e)
 		{
+			// A canvas window made before the panel's own (Attach from the parent's constructor) is
+			// moved into the panel's window, in front of the label as InitializeComponent put it.
+			Canvas.Parent = null;
+			Canvas.Parent = this;
+			Canvas.BringToFront();
 			Attach();
 		}
 
