@@ -1,11 +1,16 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Configuration;
 using Controls;
+using Layout;
+using Mapping.Documents;
 using Navigation;
+using Spots;
 using Xunit;
 
 public class ProjectTests
@@ -25,6 +30,7 @@ public class ProjectTests
             Assert.Equal("The fountain, with the north gate behind it.", viewer.Comment);
             Assert.True(viewer.View.AreMenusEnabled());
             Assert.True(viewer.View.glViewport.Visible);
+            Assert.True(viewer.View.glViewport.HasHardwareSupport());
             // Real clicks reach the canvas only when its window lies in the view's, below the menu bar.
             Control canvas = (Control)Viewer.Field(viewer.View.glViewport, "Canvas");
             Assert.True(Viewer.Pump(() => viewer.View.glViewport.PointToScreen(Point.Empty).Y > 0));
@@ -123,12 +129,12 @@ public class ProjectTests
     {
         ResourceArchive archive = new ResourceArchive(Viewer.Sample);
         archive.LoadArchive();
+        if (rename != null) archive.RenameEntry(entry, rename);
         if (xml != null)
         {
             byte[] data = System.Text.Encoding.UTF8.GetBytes(xml);
             archive.PutEntry(data, data.Length, entry);
         }
-        if (rename != null) archive.RenameEntry(entry, rename);
         string path = Path.Combine(folder, Guid.NewGuid().ToString("N") + ".bvp");
         archive.SetPath(path);
         Assert.True(archive.Save());
@@ -161,6 +167,60 @@ public class ProjectTests
             Assert.Same(open, manager.GetCurrentProject());
 
             Assert.Null(manager.Load(Variant(viewer.Folder, "sample.flys", ProjectXml("0.9"), null)));
+            // An entry whose name is shorter than ".flys" comes before the project document.
+            Assert.Null(manager.Load(Variant(viewer.Folder, "sample.flys", ProjectXml("1.0"), "p")));
+        }
+    }
+
+    [Fact]
+    public void PointAndProjectFilesKeepTheirValuesThroughASaveAndLoad()
+    {
+        CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            ResourceArchive archive = new ResourceArchive(Viewer.Sample);
+            archive.LoadArchive();
+            int length;
+            byte[] data = archive.FindEntry(FountainSquare, out length);
+            FlyFile point = new FlyFile(), pointCopy = new FlyFile();
+            Assert.True(point.Load(null, data, ref length));
+            Assert.True(point.SetViewName("Hedge", Direction.West2));
+            data = point.Serialize(null, ref length);
+            Assert.True(pointCopy.Load(null, data, ref length));
+            Assert.Equal("Hedge", pointCopy.GetViewName(Direction.West2));
+            Assert.Equal("South", pointCopy.GetViewName(Direction.South2));
+            HotSpot spot = pointCopy.GetHotSpots(Direction.North2)[0];
+            Assert.Equal(new[] { -0.6f, -0.6f, -0.3f, -0.3f }, new[] { spot.Left, spot.Top, spot.Right, spot.Bottom });
+
+            ProjectDocument project = new ProjectDocument(), projectCopy = new ProjectDocument();
+            data = archive.FindFlyData(out length);
+            Assert.True(project.Load(null, data, ref length));
+            project.SetDefault(EastGarden, Direction.West2);
+            project.SetAspectRatio(AspectRatio.Ratio4By3);
+            project.GetRecordByName(EastGarden).SetDescription("rose garden");
+            data = project.Save(null, ref length);
+            Assert.True(projectCopy.Load(null, data, ref length));
+            Assert.True(projectCopy.GetGpsEnabled());
+            HitBox box = projectCopy.GetBackground();
+            Assert.Equal(new[] { -122419500f, -37775000f, -122418000f, -37773500f }, new[] { box.Left, box.Top, box.Right, box.Bottom });
+            Assert.Same(Direction.West2, projectCopy.GetDefaultDirection());
+            Assert.Same(AspectRatio.Ratio4By3, projectCopy.GetAspectRatio());
+            ProjectRecord garden = projectCopy.GetRecordByName(EastGarden);
+            Assert.Equal("rose garden", garden.GetDescription());
+            Assert.Same(Direction.East2, garden.GetDirection(Direction.East2));
+
+            ProjectRecord record = new ProjectRecord("", new[] { "a", "b", "c", "d" }, "", new[] { "e", "f", "g", "h" }, 1f, "a 100% note", "");
+            ProjectRecord recordCopy = new ProjectRecord();
+            recordCopy.Deserialize(record.Serialize());
+            Assert.Equal("b", recordCopy.GetValue(Direction.East2));
+            Assert.Equal("f", recordCopy.GetAltValue(Direction.East2));
+            Assert.Equal("a 100% note", recordCopy.GetComment());
+            Assert.Same(Direction.North2, recordCopy.GetDirection(Direction.North2));
+        }
+        finally
+        {
+            Thread.CurrentThread.CurrentCulture = culture;
         }
     }
 

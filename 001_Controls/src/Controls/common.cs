@@ -283,7 +283,7 @@ namespace Configuration
 
             for (index = 0; index < entryNames.Count; index++)
             {
-                if (((string)entryNames[index]).Substring(((string)entryNames[index]).Length - 5, 5).Equals(".flys"))
+                if (((string)entryNames[index]).EndsWith(".flys", StringComparison.Ordinal))
                 {
                     found = true;
                     break;
@@ -331,9 +331,9 @@ namespace Configuration
 
         internal bool AddFileEntry(string filePath, String entryName)
         {
+            FileStream stream = null;
             try
             {
-                FileStream stream;
                 BinaryReader reader;
                 int size;
 
@@ -353,6 +353,7 @@ namespace Configuration
             }
             catch (Exception)
             {
+                if (stream != null) stream.Close();
                 return false;
             }
         }
@@ -535,6 +536,7 @@ namespace Configuration
 
         internal bool Save()
         {
+            FileStream stream = null;
             try
             {
                 int offset = 0;
@@ -593,7 +595,7 @@ namespace Configuration
                 headerLength = System.Net.IPAddress.HostToNetworkOrder(headerLength);
                 Buffer.BlockCopy(BitConverter.GetBytes(headerLength), 0, buffer, 0, wordSize);
 
-                FileStream stream = new FileStream(this.archivePath, FileMode.Create);
+                stream = new FileStream(this.archivePath, FileMode.Create);
                 BinaryWriter writer = new BinaryWriter(stream);
 
                 writer.Write(buffer, 0, idx);
@@ -610,6 +612,7 @@ namespace Configuration
             }
             catch (Exception)
             {
+                if (stream != null) stream.Close();
                 return false;
             }
         }
@@ -746,7 +749,7 @@ namespace Configuration
             try
             {
                 SetDirty(true);
-                this.images[Direction.OrdinalOf(dir)] = value;
+                this.images[Direction.OrdinalOf(dir) - 1] = value;
                 return true;
             }
             catch (Exception) { return false; }
@@ -764,7 +767,7 @@ namespace Configuration
             try
             {
                 SetDirty(true);
-                this.boxCounts[Direction.OrdinalOf(dir)] = count;
+                this.boxCounts[Direction.OrdinalOf(dir) - 1] = count;
                 return true;
             }
             catch (Exception) { return false; }
@@ -775,7 +778,7 @@ namespace Configuration
             try
             {
                 SetDirty(true);
-                this.comments[Direction.OrdinalOf(dir)] = comment;
+                this.comments[Direction.OrdinalOf(dir) - 1] = comment;
                 return true;
             }
             catch (Exception) { return false; }
@@ -787,7 +790,7 @@ namespace Configuration
             try
             {
                 SetDirty(true);
-                this.sounds[Direction.OrdinalOf(dir)] = sound;
+                this.sounds[Direction.OrdinalOf(dir) - 1] = sound;
                 return true;
             }
             catch (Exception) { return false; }
@@ -799,7 +802,7 @@ namespace Configuration
             try
             {
                 SetDirty(true);
-                this.moves[Direction.OrdinalOf(dir)] = move;
+                this.moves[Direction.OrdinalOf(dir) - 1] = move;
                 return true;
             }
             catch (Exception) { return false; }
@@ -811,7 +814,7 @@ namespace Configuration
             try
             {
                 SetDirty(true);
-                this.viewNames[Direction.OrdinalOf(dir)] = viewName;
+                this.viewNames[Direction.OrdinalOf(dir) - 1] = viewName;
                 return true;
             }
             catch (Exception) { return false; }
@@ -929,9 +932,10 @@ namespace Configuration
             }
             else
             {
+                FileStream stream = null;
                 try
                 {
-                    FileStream stream = new FileStream(filePath, FileMode.Open);
+                    stream = new FileStream(filePath, FileMode.Open);
 
                     BinaryReader reader = new BinaryReader(stream);
                     length = (int)stream.Length;
@@ -940,7 +944,11 @@ namespace Configuration
                     reader.Close();
                     stream.Close();
                 }
-                catch (Exception) { return false; }
+                catch (Exception)
+                {
+                    if (stream != null) stream.Close();
+                    return false;
+                }
             }
 
             IntPtr buffer = ReadOnlyBuffer.WrapUnmanagedMemory(raw, (uint)length, false);
@@ -1102,10 +1110,10 @@ namespace Configuration
                     for (int idx = 0; idx < this.boxCounts[side]; idx++)
                     {
                         writer.WriteStartElement("box" + idx);
-                        writer.WriteElementString("x1", this.hotSpots[side][idx].Left.ToString());
-                        writer.WriteElementString("y1", this.hotSpots[side][idx].Top.ToString());
-                        writer.WriteElementString("x2", this.hotSpots[side][idx].Right.ToString());
-                        writer.WriteElementString("y2", this.hotSpots[side][idx].Bottom.ToString());
+                        writer.WriteElementString("x1", this.hotSpots[side][idx].Left.ToString(CultureInfo.InvariantCulture));
+                        writer.WriteElementString("y1", (-this.hotSpots[side][idx].Top).ToString(CultureInfo.InvariantCulture));
+                        writer.WriteElementString("x2", this.hotSpots[side][idx].Right.ToString(CultureInfo.InvariantCulture));
+                        writer.WriteElementString("y2", (-this.hotSpots[side][idx].Bottom).ToString(CultureInfo.InvariantCulture));
                         if ((this.hotSpots[side][idx].Link != null) && (this.hotSpots[side][idx].Link != ""))
                         {
                             writer.WriteElementString("link", this.hotSpots[side][idx].Link);

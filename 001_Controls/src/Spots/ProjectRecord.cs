@@ -37,7 +37,7 @@ namespace Spots
       {
         values[i] = null;
         altValues[i] = null;
-        directions[i] = Direction.FromOrdinal(i);
+        directions[i] = Direction.FromOrdinal(i + 1);
       }
 
       description = null;
@@ -51,7 +51,7 @@ namespace Spots
     internal ProjectRecord(string recordName, string[] recordValues, string recordDescription, string[] recordAltValues, float recordWeight, string recordComment, string recordTag)
     {
       name = recordName;
-      hasAltValues = false;
+      hasAltValues = (recordAltValues != null);
       description = recordDescription;
       weight = recordWeight;
       comment = recordComment;
@@ -60,7 +60,7 @@ namespace Spots
 
       for (int l = 0; l < Direction.DirectionCount; l++)
       {
-        directions[l] = Direction.FromOrdinal(l);
+        directions[l] = Direction.FromOrdinal(l + 1);
 
         if (recordValues != null)
           values[l] = recordValues[l];
@@ -189,7 +189,7 @@ namespace Spots
       for (i = 0; i < Direction.DirectionCount; i++)
         sb.Append(values[i] + " ");
 
-      sb.Append(description + " ");
+      sb.Append(Escape(description) + " ");
 
       if (hasAltValues == true)
       {
@@ -198,11 +198,11 @@ namespace Spots
       }
 
       sb.Append(weight.ToString(System.Globalization.CultureInfo.InvariantCulture) + " ");
-      sb.Append(comment + " ");
-      sb.Append(tag + " ");
+      sb.Append(Escape(comment) + " ");
+      sb.Append(Escape(tag) + " ");
 
       for (i = 0; i < Direction.DirectionCount; i++)
-        sb.Append(Direction.LabelOf(directions[i]) + " ");
+        sb.Append(Direction.OrdinalOf(directions[i]) + " ");
 
       return (sb.ToString());
     }
@@ -211,7 +211,8 @@ namespace Spots
     // reset the data in the class...
     internal void Deserialize(string data)
     {
-      string trimheap = data.Trim();
+      // only the end is trimmed, so an empty name before the first space stays in its place...
+      string trimheap = data.TrimEnd();
       string[] ts = trimheap.Split(' ');
       int i = 0;
       name = ts[i++];
@@ -220,7 +221,7 @@ namespace Spots
       for (int j = 0; j < Direction.DirectionCount; j++)
         values[j] = ts[i++];
 
-      description = ts[i++];
+      description = Unescape(ts[i++]);
       if (hasAltValues == true)
       {
         for (int j = 0; j < Direction.DirectionCount; j++)
@@ -228,11 +229,25 @@ namespace Spots
       }
 
       weight = float.Parse(ts[i++], System.Globalization.CultureInfo.InvariantCulture);
-      comment = ts[i++];
-      tag = ts[i++];
+      comment = Unescape(ts[i++]);
+      tag = Unescape(ts[i++]);
       for (int j = 0; j < Direction.DirectionCount; j++)
         directions[j] = Direction.FromOrdinal(int.Parse(ts[i++]));
       modified = false;
+    }
+
+
+    // the fields are separated by spaces, so a space within a text field is written as %20,
+    // and a percent sign as %25...
+    private static string Escape(string field)
+    {
+      return (field + "").Replace("%", "%25").Replace(" ", "%20");
+    }
+
+
+    private static string Unescape(string field)
+    {
+      return field.Replace("%20", " ").Replace("%25", "%");
     }
 
 

@@ -386,7 +386,7 @@ public class GlBrowserView : GlPanel
 		[Obsolete("BrowserOpenGL.isgoodcard() deprecated", false)]
 		internal bool HasHardwareSupport()
 		{
-			return base.IsSoftwareRenderer();
+			return !base.IsSoftwareRenderer();
 		}
 
 		internal void SetFrameRate(int frameRate)

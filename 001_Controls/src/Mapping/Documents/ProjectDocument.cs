@@ -126,7 +126,7 @@ namespace Mapping.Documents
     {
       int i = FindRecord(recordName);
 
-      return (ProjectRecord)(records[i]);
+      return (i < 0) ? null : (ProjectRecord)(records[i]);
     }
 
 
@@ -337,7 +337,7 @@ namespace Mapping.Documents
 
     internal void GetDefault(out string recordName, out Direction direction)
     {
-      recordName = (string)defaultName.Clone();
+      recordName = (defaultName == null) ? null : (string)defaultName.Clone();
       direction = defaultDirection;
     }
 
@@ -461,7 +461,7 @@ namespace Mapping.Documents
       // read the document into the project object...
       XmlNode rootnode = xmlDoc.SelectSingleNode("/project");
 
-      if (!rootnode.SelectSingleNode("filetype").FirstChild.Value.Equals("project"))
+      if (rootnode == null || rootnode.SelectSingleNode("filetype") == null || !rootnode.SelectSingleNode("filetype").FirstChild.Value.Equals("project"))
         return false; // hmm... this is not a project file... 
 
 
@@ -610,21 +610,21 @@ namespace Mapping.Documents
 
           writer.WriteStartElement("backgroundbox");
           {
-            writer.WriteElementString("x1", background.Left.ToString(System.Globalization.CultureInfo.InvariantCulture));
-            writer.WriteElementString("y1", background.Top.ToString(System.Globalization.CultureInfo.InvariantCulture));
-            writer.WriteElementString("x2", background.Right.ToString(System.Globalization.CultureInfo.InvariantCulture));
-            writer.WriteElementString("y2", background.Bottom.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            writer.WriteElementString("x1", (-background.Left).ToString(System.Globalization.CultureInfo.InvariantCulture));
+            writer.WriteElementString("y1", (-background.Top).ToString(System.Globalization.CultureInfo.InvariantCulture));
+            writer.WriteElementString("x2", (-background.Right).ToString(System.Globalization.CultureInfo.InvariantCulture));
+            writer.WriteElementString("y2", (-background.Bottom).ToString(System.Globalization.CultureInfo.InvariantCulture));
           }
           writer.WriteEndElement(); // backgroundbox
         }
 
-        writer.WriteElementString("gps", Convert.ToInt32((!gpsEnabled)).ToString());
+        writer.WriteElementString("gps", Convert.ToInt32(gpsEnabled).ToString());
         writer.WriteElementString("name", name);
         writer.WriteElementString("number", recordCount.ToString());
         writer.WriteElementString("filetype", "project");
         writer.WriteElementString("mapsize", mapSize.ToString());
         writer.WriteElementString("imagesize", imageSize.ToString());
-        writer.WriteElementString("aspectratio", AspectRatio.LabelOf(aspectRatio).ToString());
+        writer.WriteElementString("aspectratio", AspectRatio.SlotOf(aspectRatio).ToString());
         writer.WriteElementString("qtcompressionlevel", qtCompressionLevel.ToString());
         writer.WriteElementString("qtcompressionsize", qtCompressionSize.ToString());
 
@@ -633,7 +633,7 @@ namespace Mapping.Documents
           writer.WriteStartElement("default");
           {
             writer.WriteElementString("name", defaultName);
-            writer.WriteElementString("direction", (Direction.LabelOf(defaultDirection) + 1).ToString());
+            writer.WriteElementString("direction", Direction.OrdinalOf(defaultDirection).ToString());
           }
           writer.WriteEndElement();
         }
