@@ -55,12 +55,12 @@ public class ControlsTests
             int committed = 0, cancelled = 0;
             combo.Committed += (s, e) => committed++;
             combo.Cancelled += (s, e) => cancelled++;
-            foreach (int code in new[] { 8, 10, 9 })
+            foreach (int code in new[] { 9, 10, 8 })
             {
                 object[] message = { Message.Create(combo.Handle, 273, new IntPtr(code << 16), IntPtr.Zero) };
                 Viewer.Call(combo, "WndProc", message);
             }
-            object[] reflected = { Message.Create(combo.Handle, 8465, new IntPtr(8 << 16), IntPtr.Zero) };
+            object[] reflected = { Message.Create(combo.Handle, 8465, new IntPtr(9 << 16), IntPtr.Zero) };
             Viewer.Call(combo, "WndProc", reflected);
             Assert.Equal(2, committed);
             Assert.Equal(1, cancelled);
@@ -102,6 +102,8 @@ public class ControlsTests
         log.WriteLine("second");
         log.RefreshViewer();
         Assert.Empty(lines.Items);
+        log.FilePath = "";
+        log.WriteLine("third");
         log.Dispose();
         window.Dispose();
         Assert.Equal("second" + Environment.NewLine, File.ReadAllText(file));
@@ -126,6 +128,7 @@ public class ControlsTests
     [Fact]
     public void GlPanelAttachesAndReportsMouseHoverClicksFramesAndItsDisplay()
     {
+        new GlPanel().Dispose();
         using (Form form = new Form())
         {
             GlPanel panel = new GlPanel();
@@ -136,7 +139,8 @@ public class ControlsTests
             GlMouseEventArgs moved = null, hovered = null, clicked = null;
             ClickArgs rendered = null;
             panel.AddGlMouseMove((s, e) => moved = e);
-            panel.AddGlHovering((s, e) => hovered = e);
+            System.Threading.Thread hoverThread = null;
+            panel.AddGlHovering((s, e) => { hovered = e; hoverThread = System.Threading.Thread.CurrentThread; });
             panel.AddGlClick((s, e) => clicked = e);
             panel.AddGlFrameRendered((s, e) => rendered = e);
 
@@ -146,6 +150,7 @@ public class ControlsTests
             Assert.Equal(0f, moved.GetGlX(), 1);
             Assert.Equal(-0.5f, moved.GetGlY(), 1);
             Assert.True(Viewer.Pump(() => hovered != null));
+            Assert.Same(System.Threading.Thread.CurrentThread, hoverThread);
             Viewer.Call(canvas, "OnClick", EventArgs.Empty);
             Assert.NotNull(clicked);
             panel.Refresh();

@@ -57,7 +57,7 @@ namespace Controls
 				// Drops the final two characters, which are expected to be the trailing newline.
 				text = text.Substring(0, text.Length - 2); // remove last empty one
 			}
-			string[] lines = text.Split('\r');
+			string[] lines = text.Split(new string[] { "\r\n", "\r" }, StringSplitOptions.None);
 			foreach (string line in lines)
 			{
 				listBox.Items.Add(line);

@@ -132,6 +132,8 @@ namespace Controls
 			// single border.
 			SizeF size = new SizeF(250.0f, 250.0f);
 			size = gfx.MeasureString(label.Text,label.Font,size,fmt);
+			gfx.Dispose();
+			fmt.Dispose();
 			width = (int)(size.Width) + 3;
 			height = (int)(size.Height) + 3;
 			this.Size = new Size(width, height);

@@ -500,12 +500,14 @@ namespace Controls
 		{
 			if(disposing)
 			{
-				// If the hover thread is suspended, wake it up to allow it to finish.
-				if(HoverThread.ThreadState == ThreadState.Suspended)
+				// The hover thread exists once Attach has run. If it is suspended, wake it up to
+				// allow it to finish.
+				if(HoverThread != null && HoverThread.ThreadState == ThreadState.Suspended)
 					HoverThread.Resume();
 
 				// Tell the hover thread to stop.
-				HoverThread.Abort();
+				if(HoverThread != null)
+					HoverThread.Abort();
 
 				// Close this windows resources only if created
 				if(Components != null)
@@ -640,6 +642,7 @@ namespace Controls
 				// The old panel is dropped because its pixel format cannot be changed; a fresh
 				// panel gets one for the new monitor.
 				this.Controls.Remove(this.Canvas);
+				System.Windows.Forms.Panel oldCanvas = this.Canvas;
 
 				this.Canvas = new System.Windows.Forms.Panel();
 
@@ -672,8 +675,10 @@ namespace Controls
 				this.Canvas.ResumeLayout(false);
 				this.ResumeLayout(false);
 
-				// Must follow adding the canvas so its handle exists for GetDC.
+				// Must follow adding the canvas so its handle exists for GetDC. The old canvas is
+				// disposed once its device context has been released there.
 				CreateContext();
+				oldCanvas.Dispose();
 				OnDisplayChanged(args);
 			}
 
@@ -1022,11 +1027,15 @@ namespace Controls
 							if(MouseInside && HoverPending && HoverStartTime + TimeSpan.FromMilliseconds(700) < DateTime.Now)
 							{
 								HoverPending = false;
-								// The mouse position is in screen coordinates and is converted to
-								// panel coordinates here.
-								Point location = PointToClient(new Point(Control.MousePosition.X, Control.MousePosition.Y));
-								GlMouseEventArgs args = new GlMouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, location.X, location.Y, 0, base.Bounds.Width, base.Bounds.Height, PanX, PanY, Zoom);
-								OnGlHovering(args);
+								// The panel's window and the listeners belong to the UI thread, so
+								// the hover is reported there. The mouse position is in screen
+								// coordinates and is converted to panel coordinates.
+								BeginInvoke(new MethodInvoker(delegate
+								{
+									Point location = PointToClient(new Point(Control.MousePosition.X, Control.MousePosition.Y));
+									GlMouseEventArgs args = new GlMouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, location.X, location.Y, 0, base.Bounds.Width, base.Bounds.Height, PanX, PanY, Zoom);
+									OnGlHovering(args);
+								}));
 							}
 						}
 					}
@@ -1092,9 +1101,9 @@ namespace Controls
 
 		protected override void OnClick(EventArgs e)
 		{
-			// Unlike hover, the position here is in screen coordinates, not converted to the
-			// panel.
-			GlMouseEventArgs args = new GlMouseEventArgs(Control.MouseButtons, 1, Control.MousePosition.X, Control.MousePosition.Y, 0, base.Bounds.Width, base.Bounds.Height, PanX, PanY, Zoom);
+			// As for hover, the screen position of the mouse is converted to the panel.
+			Point location = PointToClient(Control.MousePosition);
+			GlMouseEventArgs args = new GlMouseEventArgs(Control.MouseButtons, 1, location.X, location.Y, 0, base.Bounds.Width, base.Bounds.Height, PanX, PanY, Zoom);
 			OnGlClick(args);
 			base.OnClick(e);
 		}
@@ -1129,7 +1138,8 @@ namespace Controls
 
 		protected override void OnDoubleClick(EventArgs e)
 		{
-			GlMouseEventArgs args = new GlMouseEventArgs(Control.MouseButtons, 1, Control.MousePosition.X, Control.MousePosition.Y, 0, base.Bounds.Width, base.Bounds.Height, PanX, PanY, Zoom);
+			Point location = PointToClient(Control.MousePosition);
+			GlMouseEventArgs args = new GlMouseEventArgs(Control.MouseButtons, 2, location.X, location.Y, 0, base.Bounds.Width, base.Bounds.Height, PanX, PanY, Zoom);
 			OnGlDoubleClick(args);
 			base.OnDoubleClick(e);
 		}

@@ -38,10 +38,13 @@ namespace Controls
 
 					filePath = newPath;
 
-					// Appends to existing content; other processes may read the log while it is
-					// open but not write to it.
-					file = new System.IO.FileStream(filePath, System.IO.FileMode.Append, System.IO.FileAccess.Write, System.IO.FileShare.Read);
-					strm = new System.IO.StreamWriter(file);
+					// An empty path turns file logging off. Appends to existing content; other
+					// processes may read the log while it is open but not write to it.
+					if(filePath != null && filePath != "")
+					{
+						file = new System.IO.FileStream(filePath, System.IO.FileMode.Append, System.IO.FileAccess.Write, System.IO.FileShare.Read);
+						strm = new System.IO.StreamWriter(file);
+					}
 				}
 			}
 		}

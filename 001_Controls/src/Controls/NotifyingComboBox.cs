@@ -28,12 +28,12 @@ namespace Controls
 		}
 		private void HandleCommand(ref Message m)
 		{
-			// The high word of WParam is the notification code; codes other than 8 and 10 are
-			// ignored here.
+			// The high word of WParam is the notification code: 9 when a choice is made, 10 when
+			// it is cancelled; other codes, such as 8 for any close-up, are ignored here.
 			int wpHiWord = (int) m.WParam >> 16;
 			switch (wpHiWord)
 			{
-				case 8:
+				case 9:
 					OnCommitted(EventArgs.Empty);
 					break;
 				case 10:
