@@ -244,6 +244,7 @@ internal class Module {
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
     public extern static unsafe void* malloc(uint p0) ;
     
+    [System.Runtime.InteropServices.DllImportAttribute("qtmlClient.dll", EntryPoint="NativeHelper", CallingConvention=System.Runtime.InteropServices.CallingConvention.StdCall)]
     [System.Runtime.CompilerServices.MethodImplAttribute((System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig))]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
     public extern static unsafe int NativeHelper(void* p0, uint p1, void* p2) ;

@@ -96,6 +96,8 @@ public class WindowTests
             viewer.Click(0.9f, 0f);
             Assert.True(viewer.Shows("Belvatia Viewer - North Gate - North"));
             Assert.True(viewer.Controller.commentForm.IsSuppressed());
+            viewer.View.SetSuspended(true);
+            Assert.False((bool)Viewer.Field(viewer.View.glViewport, "showHotspots"));
         }
     }
 

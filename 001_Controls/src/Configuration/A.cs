@@ -128,6 +128,7 @@ namespace Configuration
         /// </summary>
         internal bool Load(string f)
         {
+            System.Xml.XmlTextReader h = null;
             try
             {
                 // A missing file is not an error: defaults are applied and written to the same
@@ -138,7 +139,7 @@ namespace Configuration
                     return true;
                 }
                 System.Xml.XmlDocument g = new System.Xml.XmlDocument();
-                System.Xml.XmlTextReader h = new System.Xml.XmlTextReader(f);
+                h = new System.Xml.XmlTextReader(f);
                 // With no resolver, external entities and DTDs referenced by the file are not
                 // fetched while it is read.
                 h.XmlResolver = null;
@@ -289,6 +290,7 @@ namespace Configuration
             }
             catch (Exception)
             {
+                if (h != null) h.Close();
             }
             return false;
         }

@@ -106,6 +106,8 @@ namespace DocViewer
             else
             {
                 RegistryKey key = Application.UserAppDataRegistry;
+                // The first instance stores its window's handle once that window exists.
+                while (key.GetValue("handle") == null) { Thread.Sleep(50); }
                 Int32 handle = (Int32)key.GetValue("handle");
                 key.SetValue("type", (int)this.startType);
                 key.SetValue("path", this.startPath);

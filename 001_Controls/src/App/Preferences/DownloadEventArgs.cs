@@ -66,12 +66,13 @@ namespace App.Preferences
 		}
 
 		/// <summary>
-		/// buffer is allocated by this() at the default 1024 bytes before bufferSize is changed, so
-		/// the two sizes can differ.
+		/// buffer is allocated by this() at the default 1024 bytes, so it is allocated again at the
+		/// new size.
 		/// </summary>
 		public DownloadInfo(int buffersize) : this()
 		{
 			this.bufferSize = buffersize;
+			buffer = new byte[bufferSize];
 		}
 
 		public DownloadInfo(string webpath, string savepath): this()
@@ -87,6 +88,7 @@ namespace App.Preferences
 		public DownloadInfo(string webpath, string localpath, int buffersize) : this(webpath,localpath)
 		{
 			this.bufferSize = buffersize;
+			buffer = new byte[bufferSize];
 		}
 
 		public override string ToString()

@@ -69,6 +69,7 @@ namespace App.Preferences
 				Microsoft.Win32.RegistryKey key = Application.UserAppDataRegistry;
 				string filePath = (string)key.GetValue("path");
 				DocViewer.DocLoaderEventArgs.FileOpenType type = (DocViewer.DocLoaderEventArgs.FileOpenType)key.GetValue("type");
+				key.Close();
                 this.RelayData(this, new DocViewer.DocLoaderEventArgs(filePath, type));
 			}
 			//default handling

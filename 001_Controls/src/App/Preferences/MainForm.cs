@@ -167,7 +167,7 @@ namespace App.Preferences
 
 			// The ratio is derived from the current bounds minus the window chrome, 6 horizontally
 			// and 56 vertically.
-			aspectRatio = ((Bounds.Width - 6) / (Bounds.Height - 56));
+			aspectRatio = ((float)(Bounds.Width - 6) / (Bounds.Height - 56));
 
 			// Document menus start disabled until a project is loaded.
 			this.SetMenusEnabled(false);
@@ -905,7 +905,8 @@ namespace App.Preferences
 					}
 					break;
 				case WM_SYSCOMMAND:
-					int intSentID = (int)msg.WParam;
+					// The low four bits of the command are used by the system, so they are masked off.
+					int intSentID = (int)msg.WParam & 0xFFF0;
 					switch (intSentID)
 					{
 						// Minimize never applies to this form: it is forced back to Normal, and
@@ -1042,7 +1043,7 @@ namespace App.Preferences
 				if (height > SystemInformation.VirtualScreen.Height)
 				{
 					height = SystemInformation.VirtualScreen.Height;
-					width = (int)System.Math.Round((double)(((float)height - (float)LayoutMetrics.GetCaptionHeight() - (float)LayoutMetrics.GetMenuHeight() - (float)this.bottomPanel.Height - (float)(2 * LayoutMetrics.GetBorderSize().Width)) * ratio)) + 2 * LayoutMetrics.GetBorderSize().Height;
+					width = (int)System.Math.Round((double)(((float)height - (float)LayoutMetrics.GetCaptionHeight() - (float)LayoutMetrics.GetMenuHeight() - (float)this.bottomPanel.Height - (float)(2 * LayoutMetrics.GetBorderSize().Height)) * ratio)) + 2 * LayoutMetrics.GetBorderSize().Width;
 				}
 				this.Size = new Size(width, height);
 			}
@@ -1811,7 +1812,7 @@ namespace App.Preferences
 		internal void SetSuspended(bool value)
 		{
 			this.suspended = value;
-			this.glViewport.SetInteractive(value);
+			this.glViewport.SetInteractive(!value);
 		}
 		
 		/// <summary>
