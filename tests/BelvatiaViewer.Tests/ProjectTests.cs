@@ -211,9 +211,11 @@ public class ProjectTests
             Assert.Same(Direction.East2, garden.GetDirection(Direction.East2));
 
             ProjectRecord record = new ProjectRecord("", new[] { "a", "b", "c", "d" }, "", new[] { "e", "f", "g", "h" }, 1f, "a 100% note", "");
+            record.SetValue(Direction.West2, "w");
             ProjectRecord recordCopy = new ProjectRecord();
             recordCopy.Deserialize(record.Serialize());
             Assert.Equal("b", recordCopy.GetValue(Direction.East2));
+            Assert.Equal("w", recordCopy.GetValue(Direction.West2));
             Assert.Equal("f", recordCopy.GetAltValue(Direction.East2));
             Assert.Equal("a 100% note", recordCopy.GetComment());
             Assert.Same(Direction.North2, recordCopy.GetDirection(Direction.North2));
