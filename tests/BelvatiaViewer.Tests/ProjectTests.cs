@@ -229,7 +229,7 @@ public class ProjectTests
     [Fact]
     public void ImagesDecodeToSquarePagesOfEitherDepth()
     {
-        byte[] png = File.ReadAllBytes(Path.Combine(Viewer.Repo, "001_Controls/src/App/Preferences/Images/logo.png"));
+        byte[] png = File.ReadAllBytes(Path.Combine(Viewer.Repo, "App/Preferences/Images/logo.png"));
         byte[] pixels;
         ImageDecoder decoder = new ImageDecoder();
         Assert.True(decoder.Decode(png, "logo.png", out pixels, 64, 32));
