@@ -10,11 +10,11 @@ namespace Configuration
         /// <summary>
         /// Bounds for the first aspect ratio
         /// </summary>
-        public global::b.WindowBounds Primary;
+        public WindowBounds Primary;
         /// <summary>
         /// Bounds for the second aspect ratio
         /// </summary>
-        public global::b.WindowBounds Secondary;
+        public WindowBounds Secondary;
     }
 
     /// <summary>
@@ -187,7 +187,7 @@ namespace Configuration
                 i = g.SelectSingleNode("/prefs/browserwindow/ratio0");
                 if (i != null)
                 {
-                    BrowserWindow.Primary = new global::b.WindowBounds();
+                    BrowserWindow.Primary = new WindowBounds();
                     BrowserWindow.Primary.X = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("x").Value);
                     BrowserWindow.Primary.Y = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("y").Value);
                     BrowserWindow.Primary.Width = Int32.Parse(i.SelectSingleNode("size").Attributes.GetNamedItem("width").Value);
@@ -196,7 +196,7 @@ namespace Configuration
                 i = g.SelectSingleNode("/prefs/browserwindow/ratio1");
                 if (i != null)
                 {
-                    BrowserWindow.Secondary = new global::b.WindowBounds();
+                    BrowserWindow.Secondary = new WindowBounds();
                     BrowserWindow.Secondary.X = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("x").Value);
                     BrowserWindow.Secondary.Y = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("y").Value);
                     BrowserWindow.Secondary.Width = Int32.Parse(i.SelectSingleNode("size").Attributes.GetNamedItem("width").Value);
@@ -205,7 +205,7 @@ namespace Configuration
                 i = g.SelectSingleNode("/prefs/mapwindow/ratio0");
                 if (i != null)
                 {
-                    MapWindow.Primary = new global::b.WindowBounds();
+                    MapWindow.Primary = new WindowBounds();
                     MapWindow.Primary.X = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("x").Value);
                     MapWindow.Primary.Y = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("y").Value);
                     MapWindow.Primary.Width = Int32.Parse(i.SelectSingleNode("size").Attributes.GetNamedItem("width").Value);
@@ -214,7 +214,7 @@ namespace Configuration
                 i = g.SelectSingleNode("/prefs/mapwindow/ratio1");
                 if (i != null)
                 {
-                    MapWindow.Secondary = new global::b.WindowBounds();
+                    MapWindow.Secondary = new WindowBounds();
                     MapWindow.Secondary.X = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("x").Value);
                     MapWindow.Secondary.Y = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("y").Value);
                     MapWindow.Secondary.Width = Int32.Parse(i.SelectSingleNode("size").Attributes.GetNamedItem("width").Value);
@@ -223,7 +223,7 @@ namespace Configuration
                 i = g.SelectSingleNode("/prefs/commentwindow/ratio0");
                 if (i != null)
                 {
-                    CommentWindow.Primary = new global::b.WindowBounds();
+                    CommentWindow.Primary = new WindowBounds();
                     CommentWindow.Primary.X = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("x").Value);
                     CommentWindow.Primary.Y = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("y").Value);
                     CommentWindow.Primary.Width = Int32.Parse(i.SelectSingleNode("size").Attributes.GetNamedItem("width").Value);
@@ -232,7 +232,7 @@ namespace Configuration
                 i = g.SelectSingleNode("/prefs/commentwindow/ratio1");
                 if (i != null)
                 {
-                    CommentWindow.Secondary = new global::b.WindowBounds();
+                    CommentWindow.Secondary = new WindowBounds();
                     CommentWindow.Secondary.X = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("x").Value);
                     CommentWindow.Secondary.Y = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("y").Value);
                     CommentWindow.Secondary.Width = Int32.Parse(i.SelectSingleNode("size").Attributes.GetNamedItem("width").Value);

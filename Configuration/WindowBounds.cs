@@ -1,4 +1,4 @@
-namespace b
+namespace Configuration
 {
     /// <summary>
     /// Location and size of one window, as the prefs file keeps them.

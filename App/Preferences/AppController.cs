@@ -394,14 +394,14 @@ namespace App.Preferences
 			ApplyBounds(commentForm, GetBounds(preferences.CommentWindow, ratio));
 		}
 
-		private static b.WindowBounds GetBounds(WindowLayout layout, AspectRatio ratio)
+		private static WindowBounds GetBounds(WindowLayout layout, AspectRatio ratio)
 		{
 			return AspectRatio.SlotOf(ratio) == 0 ? layout.Primary : layout.Secondary;
 		}
 
 		private static void SetBounds(WindowLayout layout, AspectRatio ratio, Rectangle bounds)
 		{
-			b.WindowBounds kept = new b.WindowBounds();
+			WindowBounds kept = new WindowBounds();
 			kept.X = bounds.X;
 			kept.Y = bounds.Y;
 			kept.Width = bounds.Width;
@@ -416,7 +416,7 @@ namespace App.Preferences
 			}
 		}
 
-		private static void ApplyBounds(Form form, b.WindowBounds kept)
+		private static void ApplyBounds(Form form, WindowBounds kept)
 		{
 			if (kept != null)
 			{

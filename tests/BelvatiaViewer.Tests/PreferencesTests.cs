@@ -92,7 +92,7 @@ public class PreferencesTests
         preferences.AddRecentFile("/a.bvp");
         preferences.AddRecentFile("/b.bvp");
         preferences.AddRecentUrl("http://127.0.0.1/c.bvp");
-        preferences.BrowserWindow.Primary = new b.WindowBounds { X = 1, Y = 2, Width = 300, Height = 200 };
+        preferences.BrowserWindow.Primary = new WindowBounds { X = 1, Y = 2, Width = 300, Height = 200 };
         Assert.True(preferences.Save(path));
 
         Preferences2 loaded = Fresh(path, "1.0.0");
