@@ -507,7 +507,7 @@ namespace Configuration
             BackgroundOn = true;
             // Transition time defaults to one and a half, in whatever unit the renderer uses.
             TransTime = 1.5f;
-            ClearCache = global::Spots.AutoSaveMode.FirstRun2;
+            ClearCache = global::Spots.AutoSaveMode.FirstRun;
             // Screens below 32 bits per pixel default to low bit depth; VSync ends up on in both
             // branches.
             if (ColorDepth < 32)

@@ -87,7 +87,7 @@ namespace Layout
     {
         protected static ArrayList AllRatios = new ArrayList();
         public static readonly int RatioCount = 2;
-        internal static readonly AspectRatio NotSet4 = new AspectRatio(-1);
+        internal static readonly AspectRatio NotSet = new AspectRatio(-1);
         internal static readonly AspectRatio Ratio4By3 = new AspectRatio(0);
         internal static readonly AspectRatio Ratio3By2 = new AspectRatio(1);
         protected static readonly string[] Labels = new string[] { "Not Set", "4:3", "3:2" };
@@ -207,10 +207,10 @@ namespace Spots
         protected static ArrayList Modes = new ArrayList();
         public static readonly int ModeCount = 5;
         internal static readonly AutoSaveMode NoMode = new AutoSaveMode(-1);
-        internal static readonly AutoSaveMode Never2 = new AutoSaveMode(0);
-        internal static readonly AutoSaveMode OnQuit2 = new AutoSaveMode(1);
-        internal static readonly AutoSaveMode OnProjectClose2 = new AutoSaveMode(2);
-        internal static readonly AutoSaveMode FirstRun2 = new AutoSaveMode(4);
+        internal static readonly AutoSaveMode Never = new AutoSaveMode(0);
+        internal static readonly AutoSaveMode OnQuit = new AutoSaveMode(1);
+        internal static readonly AutoSaveMode OnProjectClose = new AutoSaveMode(2);
+        internal static readonly AutoSaveMode FirstRun = new AutoSaveMode(4);
         protected static readonly string[] ModeLabels = new string[] { "Not Set", "Never", "On Quit", "On Project Close", "", "First Run" };
 
         public AutoSaveMode() { }
@@ -703,7 +703,7 @@ namespace Configuration
                     this.hotSpots[side][idx].Link = null;
                     this.hotSpots[side][idx].Text = null;
                     this.hotSpots[side][idx].Comments = null;
-                    this.hotSpots[side][idx].Facing = SpotType.NotSet3;
+                    this.hotSpots[side][idx].Facing = SpotType.NotSet;
                 }
 
                 boxCounts[side] = -1;
@@ -1031,11 +1031,11 @@ namespace Configuration
                         XmlNode dirNode = boxNode.SelectSingleNode("dir");
                         if ((dirNode != null) && (dirNode.HasChildNodes))
                         {
-                            this.hotSpots[side][idx].Facing = SpotType.FromValue3(Int32.Parse(dirNode.FirstChild.Value));
+                            this.hotSpots[side][idx].Facing = SpotType.FromValue(Int32.Parse(dirNode.FirstChild.Value));
                         }
                         else
                         {
-                            this.hotSpots[side][idx].Facing = SpotType.NotSet3;
+                            this.hotSpots[side][idx].Facing = SpotType.NotSet;
                         }
 
 
@@ -1119,7 +1119,7 @@ namespace Configuration
                             writer.WriteElementString("link", this.hotSpots[side][idx].Link);
                         }
 
-                        if (EnumBase.NotEqual(this.hotSpots[side][idx].Facing, SpotType.NotSet3))
+                        if (EnumBase.NotEqual(this.hotSpots[side][idx].Facing, SpotType.NotSet))
                         {
                             writer.WriteElementString("dir", SpotType.ValueOf(this.hotSpots[side][idx].Facing).ToString());
                         }
@@ -1211,10 +1211,10 @@ namespace Navigation
         protected static ArrayList Directions = new ArrayList();
         public static readonly int DirectionCount = 4;
         internal static readonly Direction NoDirection = new Direction(-1);
-        internal static readonly Direction North2 = new Direction(0);
-        internal static readonly Direction East2 = new Direction(1);
-        internal static readonly Direction South2 = new Direction(2);
-        internal static readonly Direction West2 = new Direction(3);
+        internal static readonly Direction North = new Direction(0);
+        internal static readonly Direction East = new Direction(1);
+        internal static readonly Direction South = new Direction(2);
+        internal static readonly Direction West = new Direction(3);
         protected static readonly string[] Labels = new string[] { "Not Set", "North", "East", "South", "West" };
 
         protected Direction() { }

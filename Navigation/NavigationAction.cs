@@ -13,17 +13,17 @@ namespace Navigation
         }
 
         /// <summary>
-        /// Registering in Instances2 is what lets FromValue2 map an integer back to one of the
+        /// Registering in Instances is what lets FromValue map an integer back to one of the
         /// shared static instances.
         /// </summary>
         protected NavigationAction(int Value)
         {
             this.Value = Value;
-            Instances2.Add(this);
+            Instances.Add(this);
         }
 
         //--------------------	Items
-        protected static System.Collections.ArrayList Instances2 = new System.Collections.ArrayList();
+        protected static new System.Collections.ArrayList Instances = new System.Collections.ArrayList();
 
         //--------------------	Values
         protected enum ActionKind
@@ -41,12 +41,12 @@ namespace Navigation
         /// The values follow ActionKind, and Labels is offset by one, since index 0 holds "Not Set"
         /// for -1.
         /// </summary>
-        internal static readonly NavigationAction NotSet2 = new NavigationAction(-1);
-        internal static readonly NavigationAction EnumBase2 = new NavigationAction(0);
-        internal static readonly NavigationAction Left2 = new NavigationAction(1);
-        internal static readonly NavigationAction Right2 = new NavigationAction(2);
-        internal static readonly NavigationAction Forward2 = new NavigationAction(3);
-        internal static readonly NavigationAction Load2 = new NavigationAction(4);
+        internal static readonly NavigationAction NotSet = new NavigationAction(-1);
+        internal static readonly NavigationAction None = new NavigationAction(0);
+        internal static readonly NavigationAction Left = new NavigationAction(1);
+        internal static readonly NavigationAction Right = new NavigationAction(2);
+        internal static readonly NavigationAction Forward = new NavigationAction(3);
+        internal static readonly NavigationAction Load = new NavigationAction(4);
         protected static readonly string[] Labels = new string[] { "Not Set", "None", "Left", "Right", "Forward", "Load" };
 
         public static explicit operator int(NavigationAction e)
@@ -57,9 +57,9 @@ namespace Navigation
         /// <summary>
         /// Returns the shared instance for a value, or null if no instance has that value.
         /// </summary>
-        public static NavigationAction FromValue2(int e)
+        public static new NavigationAction FromValue(int e)
         {
-            foreach (NavigationAction f in Instances2)
+            foreach (NavigationAction f in Instances)
             {
                 if (f.Value == e)
                 {
@@ -81,8 +81,8 @@ namespace Navigation
         }
 
         /// <summary>
-        /// Count2 leaves out NotSet and must match ActionKind.Count.
+        /// Count leaves out NotSet and must match ActionKind.Count.
         /// </summary>
-        public static readonly int Count2 = 5;
+        public static readonly int Count = 5;
     }
 }

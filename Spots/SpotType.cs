@@ -13,17 +13,17 @@ namespace Spots
         }
 
         /// <summary>
-        /// Each instance registers itself in Instances3, so FromValue3 can find only values built
+        /// Each instance registers itself in Instances, so FromValue can find only values built
         /// through this constructor, namely the static fields below.
         /// </summary>
         protected SpotType(int Value)
         {
             this.Value = Value;
-            Instances3.Add(this);
+            Instances.Add(this);
         }
 
         //--------------------	Items
-        protected static System.Collections.ArrayList Instances3 = new System.Collections.ArrayList();
+        protected static new System.Collections.ArrayList Instances = new System.Collections.ArrayList();
 
         //--------------------	Values
         protected enum SpotKind
@@ -42,13 +42,13 @@ namespace Spots
         /// The numbers passed here match SpotKind and the positions in Labels shifted by one, since
         /// "Not Set" at index 0 stands for -1.
         /// </summary>
-        internal static readonly SpotType NotSet3 = new SpotType(-1);
-        internal static readonly SpotType ImageSpot2 = new SpotType(0);
+        internal static readonly SpotType NotSet = new SpotType(-1);
+        internal static readonly SpotType ImageSpot = new SpotType(0);
         internal static readonly SpotType PointSpotNorth = new SpotType(1);
         internal static readonly SpotType PointSpotEast = new SpotType(2);
         internal static readonly SpotType PointSpotSouth = new SpotType(3);
         internal static readonly SpotType PointSpotWest = new SpotType(4);
-        internal static readonly SpotType WebSpot2 = new SpotType(5);
+        internal static readonly SpotType WebSpot = new SpotType(5);
 
         protected static readonly string[] Labels = new string[] { "Not Set", "Image Spot", "Point Spot: North", "Point Spot: East", "Point Spot: South", "Point Spot: West", "Web Spot" };
         public static int ValueOf(SpotType e)
@@ -60,9 +60,9 @@ namespace Spots
         /// Linear search over the registered instances; an unknown value returns null rather than
         /// throwing.
         /// </summary>
-        public static SpotType FromValue3(int e)
+        public static new SpotType FromValue(int e)
         {
-            foreach (SpotType f in Instances3)
+            foreach (SpotType f in Instances)
             {
                 if (f.Value == e)
                 {
@@ -73,9 +73,9 @@ namespace Spots
         }
 
         /// <summary>
-        /// Count3 leaves out NotSet and equals SpotKind.Count, so both must change together when a
+        /// Count leaves out NotSet and equals SpotKind.Count, so both must change together when a
         /// kind is added.
         /// </summary>
-        public static readonly int Count3 = 6;
+        public static readonly int Count = 6;
     }
 }

@@ -49,7 +49,7 @@ namespace App.Preferences
 			preferences.Load(preferencesPath);
 
 			projectManager = new ProjectManager(this);
-			if (EnumBase.Equal(preferences.ClearCache, AutoSaveMode.FirstRun2))
+			if (EnumBase.Equal(preferences.ClearCache, AutoSaveMode.FirstRun))
 			{
 				projectManager.ClearCache();
 			}
@@ -232,11 +232,11 @@ namespace App.Preferences
 		/// </summary>
 		internal void FollowLink(string link, SpotType facing)
 		{
-			if (EnumBase.Equal(facing, SpotType.WebSpot2))
+			if (EnumBase.Equal(facing, SpotType.WebSpot))
 			{
 				OpenUrl(link);
 			}
-			else if (EnumBase.NotEqual(facing, SpotType.ImageSpot2))
+			else if (EnumBase.NotEqual(facing, SpotType.ImageSpot))
 			{
 				ProjectRecord node = FindNode(link);
 				if (node != null)
@@ -448,7 +448,7 @@ namespace App.Preferences
 				SaveLayout(project.GetAspectRatio());
 			}
 			preferences.Save(preferencesPath);
-			if (EnumBase.Equal(preferences.ClearCache, AutoSaveMode.OnQuit2))
+			if (EnumBase.Equal(preferences.ClearCache, AutoSaveMode.OnQuit))
 			{
 				projectManager.ClearCache();
 			}

@@ -158,7 +158,7 @@ public class GlBrowserView : GlPanel
 			selectedHotspot = -1;
 
 			// Start in the state that draws a black quad until the first page arrives.
-			texturestate = NavigationAction.EnumBase2;
+			texturestate = NavigationAction.None;
 
 			BuildDisplayLists(TexCoords);
 
@@ -176,19 +176,19 @@ public class GlBrowserView : GlPanel
 			// Flips Y so top-down bitmap rows appear the right way up.
 			Gl.glScalef(1.0f,-1.0f,1.0f);
 
-			if(EnumBase.Equal(texturestate, NavigationAction.EnumBase2))
+			if(EnumBase.Equal(texturestate, NavigationAction.None))
 			{
 					Gl.glColor4f(0.0f,0.0f,0.0f,1.0f);
 					Gl.glCallList(1);
 			}
-			else if(EnumBase.Equal(texturestate, NavigationAction.Load2))
+			else if(EnumBase.Equal(texturestate, NavigationAction.Load))
 			{
 					Gl.glColor4f(1.0f,1.0f,1.0f,1.0f);
 					Gl.glBindTexture(TextureTarget,TexOld);
 					Gl.glCallList(2);
 					DrawHotspots();
 			}
-			else if(EnumBase.Equal(texturestate, NavigationAction.Left2))
+			else if(EnumBase.Equal(texturestate, NavigationAction.Left))
 			{
 					// TexTrans runs from 0 to 1, so the view moves one full quad width (2 units)
 					// and list 3 ends up centred.
@@ -200,7 +200,7 @@ public class GlBrowserView : GlPanel
 					Gl.glBindTexture(TextureTarget,TexNew);
 					Gl.glCallList(3);
 			}
-			else if(EnumBase.Equal(texturestate, NavigationAction.Right2))
+			else if(EnumBase.Equal(texturestate, NavigationAction.Right))
 			{
 					Gl.glTranslatef(-2.0f*TexTrans,0.0f,0.0f);
 
@@ -211,7 +211,7 @@ public class GlBrowserView : GlPanel
 					Gl.glBindTexture(TextureTarget,TexNew);
 					Gl.glCallList(4);
 			}
-			else if(EnumBase.Equal(texturestate, NavigationAction.Forward2))
+			else if(EnumBase.Equal(texturestate, NavigationAction.Forward))
 			{
 					Gl.glEnable(Gl.GL_BLEND);
 
@@ -271,7 +271,7 @@ public class GlBrowserView : GlPanel
 
 			// States that need no animation just swap the texture ids so the new page becomes
 			// TexOld, then draw it straight away.
-			if(EnumBase.Equal(texturestate, NavigationAction.EnumBase2) || EnumBase.Equal(texturestate, NavigationAction.Load2))
+			if(EnumBase.Equal(texturestate, NavigationAction.None) || EnumBase.Equal(texturestate, NavigationAction.Load))
 			{
 				int swapper=TexOld;
 				TexOld=TexNew;
@@ -308,7 +308,7 @@ public class GlBrowserView : GlPanel
 		/// </summary>
 		internal new void MakeCurrent()
 		{
-			texturestate = NavigationAction.EnumBase2;
+			texturestate = NavigationAction.None;
 			Invalidate();
 		}
 
@@ -472,7 +472,7 @@ public class GlBrowserView : GlPanel
 
 			// On finish, the new page becomes TexOld and the view settles in the resting state
 			// that draws markers.
-			texturestate = NavigationAction.Load2;
+			texturestate = NavigationAction.Load;
 			int swapper=TexOld;
 			TexOld=TexNew;
 			TexNew=swapper;
@@ -510,8 +510,8 @@ public class GlBrowserView : GlPanel
 			for(int i=0; i<hotspotNumber; i++)
 			{
 				EnumBase facing = hotspots[i].Facing;
-				// Point-spot facings and NotSet3 get no marker. Only area hotspots are drawn.
-				if(!EnumBase.Equal(facing, SpotType.NotSet3) && !EnumBase.Equal(facing, SpotType.PointSpotNorth) && !EnumBase.Equal(facing, SpotType.PointSpotEast) && !EnumBase.Equal(facing, SpotType.PointSpotSouth) && !EnumBase.Equal(facing, SpotType.PointSpotWest))
+				// Point-spot facings and NotSet get no marker. Only area hotspots are drawn.
+				if(!EnumBase.Equal(facing, SpotType.NotSet) && !EnumBase.Equal(facing, SpotType.PointSpotNorth) && !EnumBase.Equal(facing, SpotType.PointSpotEast) && !EnumBase.Equal(facing, SpotType.PointSpotSouth) && !EnumBase.Equal(facing, SpotType.PointSpotWest))
 				{
 					//Shade the selected hotspot
 					if(i == selectedHotspot)
@@ -530,11 +530,11 @@ public class GlBrowserView : GlPanel
 					Gl.glEnable(Gl.GL_BLEND);
 					Gl.glColor4f(1.0f, 1.0f, 1.0f, 1.0f);
 				
-					if(EnumBase.Equal(facing, SpotType.ImageSpot2))
+					if(EnumBase.Equal(facing, SpotType.ImageSpot))
 					{
 						Gl.glBindTexture(TextureTarget,3); //Photo Button
 					}
-					else if(EnumBase.Equal(facing, SpotType.WebSpot2))
+					else if(EnumBase.Equal(facing, SpotType.WebSpot))
 					{
 						Gl.glBindTexture(TextureTarget,4); //WWW Button
 					}

@@ -18,7 +18,7 @@ namespace App.Preferences
 {
 	public class MainForm : Form
 	{
-		private NavigationAction pendingAction = NavigationAction.Load2;
+		private NavigationAction pendingAction = NavigationAction.Load;
 		private const int WM_WINDOWPOSCHANGING = 70;
 		private const int WM_SYSCOMMAND = 274;
 		private const int SC_MINIMIZE = 61472;
@@ -1306,7 +1306,7 @@ namespace App.Preferences
 					string spotText = hotSpot.Text;
 					string link = hotSpot.Link;
 					this.pathBoxLabel.Text = "";
-					if (EnumBase.Equal(spotType, SpotType.ImageSpot2))
+					if (EnumBase.Equal(spotType, SpotType.ImageSpot))
 					{
 						text = spotText;
 						try
@@ -1473,11 +1473,11 @@ namespace App.Preferences
 					HotSpot hotSpot = this.currentNode.Shape.GetHotSpots(this.currentDirection)[index];
 					// A hotspot without a link does nothing, unless it is an image or web spot,
 					// which act without one.
-					if (hotSpot.Link == null && EnumBase.NotEqual(hotSpot.Facing, SpotType.ImageSpot2) && EnumBase.NotEqual(hotSpot.Facing, SpotType.WebSpot2))
+					if (hotSpot.Link == null && EnumBase.NotEqual(hotSpot.Facing, SpotType.ImageSpot) && EnumBase.NotEqual(hotSpot.Facing, SpotType.WebSpot))
 					{
 						return;
 					}
-					if (EnumBase.Equal(hotSpot.Facing, SpotType.ImageSpot2))
+					if (EnumBase.Equal(hotSpot.Facing, SpotType.ImageSpot))
 					{
 						if (hotSpot.Comments != null)
 						{
@@ -1488,7 +1488,7 @@ namespace App.Preferences
 							this.controller.commentForm.ShowComment("");
 						}
 					}
-					if (EnumBase.Equal(hotSpot.Facing, SpotType.WebSpot2))
+					if (EnumBase.Equal(hotSpot.Facing, SpotType.WebSpot))
 					{
 						// After a web spot, -2 marks the selection as leaving the view, and the
 						// highlight is cleared before the link is followed.
@@ -1497,7 +1497,7 @@ namespace App.Preferences
 						this.pathBoxLabel.Text = "";
 					}
 					string spotText = hotSpot.Text;
-					if (spotText != null && EnumBase.Equal(hotSpot.Facing, SpotType.ImageSpot2))
+					if (spotText != null && EnumBase.Equal(hotSpot.Facing, SpotType.ImageSpot))
 					{
 						this.Text = "Belvatia Viewer - " + this.currentNode.Shape.GetName() + " - " + spotText;
 					}
@@ -1523,7 +1523,7 @@ namespace App.Preferences
 		
 		/// <summary>
 		/// Returns the index of the first box in the current direction that contains the point and
-		/// whose facing is not NotSet3, or -1. Selection changes are pushed to the view only when
+		/// whose facing is not NotSet, or -1. Selection changes are pushed to the view only when
 		/// the hover state changes, avoiding a redraw on every mouse move.
 		/// </summary>
 		private int HitTestHotspots(GlMouseEventArgs e)
@@ -1540,7 +1540,7 @@ namespace App.Preferences
 			float y = e.GetGlY();
 			for (int i = 0; i < this.currentNode.Shape.GetBoxCount(this.currentDirection); i++)
 			{
-				if (this.currentNode.Shape.GetHotSpots(this.currentDirection)[i].Contains(x, y) && EnumBase.NotEqual(this.currentNode.Shape.GetHotSpots(this.currentDirection)[i].Facing, SpotType.NotSet3))
+				if (this.currentNode.Shape.GetHotSpots(this.currentDirection)[i].Contains(x, y) && EnumBase.NotEqual(this.currentNode.Shape.GetHotSpots(this.currentDirection)[i].Facing, SpotType.NotSet))
 				{
 					this.hoveredHotspot = i;
 					this.glViewport.SetSelectedHotspot(i);
@@ -1672,23 +1672,23 @@ namespace App.Preferences
 			// Turning left rotates the direction one step counter-clockwise (North to West, East
 			// to North, and so on). A direction outside these four is left as it is, but the view
 			// is still reloaded.
-			if (EnumBase.Equal(this.currentDirection, Direction.North2))
+			if (EnumBase.Equal(this.currentDirection, Direction.North))
 			{
-				this.currentDirection = Direction.West2;
+				this.currentDirection = Direction.West;
 			}
-			else if (EnumBase.Equal(this.currentDirection, Direction.East2))
+			else if (EnumBase.Equal(this.currentDirection, Direction.East))
 			{
-				this.currentDirection = Direction.North2;
+				this.currentDirection = Direction.North;
 			}
-			else if (EnumBase.Equal(this.currentDirection, Direction.South2))
+			else if (EnumBase.Equal(this.currentDirection, Direction.South))
 			{
-				this.currentDirection = Direction.East2;
+				this.currentDirection = Direction.East;
 			}
-			else if (EnumBase.Equal(this.currentDirection, Direction.West2))
+			else if (EnumBase.Equal(this.currentDirection, Direction.West))
 			{
-				this.currentDirection = Direction.South2;
+				this.currentDirection = Direction.South;
 			}
-			this.Navigate(NavigationAction.Left2);
+			this.Navigate(NavigationAction.Left);
 		}
 		
 		internal void NextLayer()
@@ -1704,23 +1704,23 @@ namespace App.Preferences
 			}
 
 			// Turning right is the clockwise counterpart of PreviousLayer.
-			if (EnumBase.Equal(this.currentDirection, Direction.North2))
+			if (EnumBase.Equal(this.currentDirection, Direction.North))
 			{
-				this.currentDirection = Direction.East2;
+				this.currentDirection = Direction.East;
 			}
-			else if (EnumBase.Equal(this.currentDirection, Direction.East2))
+			else if (EnumBase.Equal(this.currentDirection, Direction.East))
 			{
-				this.currentDirection = Direction.South2;
+				this.currentDirection = Direction.South;
 			}
-			else if (EnumBase.Equal(this.currentDirection, Direction.South2))
+			else if (EnumBase.Equal(this.currentDirection, Direction.South))
 			{
-				this.currentDirection = Direction.West2;
+				this.currentDirection = Direction.West;
 			}
-			else if (EnumBase.Equal(this.currentDirection, Direction.West2))
+			else if (EnumBase.Equal(this.currentDirection, Direction.West))
 			{
-				this.currentDirection = Direction.North2;
+				this.currentDirection = Direction.North;
 			}
-			this.Navigate(NavigationAction.Right2);
+			this.Navigate(NavigationAction.Right);
 		}
 		
 		internal void GoToStartupPoint()
@@ -1750,12 +1750,12 @@ namespace App.Preferences
 			// node.
 			this.currentDirection = this.currentNode.GetDirection(this.currentDirection);
 			this.currentNode = node;
-			this.Navigate(NavigationAction.Forward2);
+			this.Navigate(NavigationAction.Forward);
 		}
 		
 		internal void SetDocument(ProjectRecord node)
 		{
-			this.SetDocumentAndLayer(node, Direction.North2);
+			this.SetDocumentAndLayer(node, Direction.North);
 		}
 		
 		/// <summary>
@@ -1779,7 +1779,7 @@ namespace App.Preferences
 			this.SetPreviewMode(false);
 			this.currentNode = node;
 			this.currentDirection = direction;
-			this.Navigate(NavigationAction.Load2);
+			this.Navigate(NavigationAction.Load);
 		}
 		
 		/// <summary>
@@ -1790,18 +1790,18 @@ namespace App.Preferences
 		{
 			this.currentNode = node;
 			this.currentDirection = direction;
-			this.Navigate(NavigationAction.Forward2);
+			this.Navigate(NavigationAction.Forward);
 		}
 		
 		internal void ShowImage(byte[] data)
 		{
 			this.glViewport.SetInteractive(false);
-			this.glViewport.UploadPage(data, NavigationAction.Forward2);
+			this.glViewport.UploadPage(data, NavigationAction.Forward);
 		}
 		
 		internal void RefreshView()
 		{
-			this.Navigate(NavigationAction.Forward2);
+			this.Navigate(NavigationAction.Forward);
 		}
 		
 		internal byte[] ReadResource(string name)
@@ -1894,13 +1894,13 @@ namespace App.Preferences
 		}
 		
 		/// <summary>
-		/// Every move goes through here. The pending action is first set to the EnumBase2 marker
+		/// Every move goes through here. The pending action is first set to the None marker
 		/// and is replaced by the real action only once a node is known. With no node, the view and
 		/// the comment window are reset and nothing is loaded.
 		/// </summary>
 		private void Navigate(NavigationAction action)
 		{
-			this.pendingAction = NavigationAction.EnumBase2;
+			this.pendingAction = NavigationAction.None;
 			if (this.currentNode == null)
 			{
 				this.glViewport.MakeCurrent();
@@ -1931,7 +1931,7 @@ namespace App.Preferences
 		/// </summary>
 		internal void LoadPages(byte[] page)
 		{
-			while (EnumBase.Equal(this.pendingAction, NavigationAction.EnumBase2))
+			while (EnumBase.Equal(this.pendingAction, NavigationAction.None))
 			{
 			}
 			this.hotspotCount = this.currentNode.Shape.GetBoxCount(this.currentDirection);

@@ -15,7 +15,7 @@ namespace App.Preferences
 	public class PreferencesForm : Form
 	{
 		// The clear-cache modes in the order the list shows them.
-		private static readonly AutoSaveMode[] CacheModes = new AutoSaveMode[] { AutoSaveMode.Never2, AutoSaveMode.OnQuit2, AutoSaveMode.OnProjectClose2, AutoSaveMode.FirstRun2 };
+		private static readonly AutoSaveMode[] CacheModes = new AutoSaveMode[] { AutoSaveMode.Never, AutoSaveMode.OnQuit, AutoSaveMode.OnProjectClose, AutoSaveMode.FirstRun };
 
 		private AppController controller;
 		private Label transTimeLabel;

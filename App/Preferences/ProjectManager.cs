@@ -49,7 +49,7 @@ namespace App.Preferences
 			currentProject = null;
 			archive = null;
 			controller.CloseDocument(closed);
-			if (controller.preferences.SmartCache && EnumBase.Equal(controller.preferences.ClearCache, AutoSaveMode.OnProjectClose2))
+			if (controller.preferences.SmartCache && EnumBase.Equal(controller.preferences.ClearCache, AutoSaveMode.OnProjectClose))
 			{
 				ClearCache();
 			}

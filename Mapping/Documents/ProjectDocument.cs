@@ -48,7 +48,7 @@ namespace Mapping.Documents
       backgroundFile = null;
       gpsEnabled = true;
       defaultName = null;
-      defaultDirection = Direction.North2;
+      defaultDirection = Direction.North;
       imageSize = 800;
       mapSize = 5280;
       aspectRatio = AspectRatio.Ratio3By2;

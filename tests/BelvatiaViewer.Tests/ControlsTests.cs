@@ -179,16 +179,16 @@ public class ControlsTests
     [Fact]
     public void EnumerationsFindTheirSharedValues()
     {
-        Assert.Same(SpotType.WebSpot2, SpotType.FromValue3(5));
-        Assert.Null(SpotType.FromValue3(9));
-        Assert.Same(Direction.North2, Direction.FromOrdinal(1));
-        Assert.Equal(4, Direction.OrdinalOf(Direction.West2));
-        Assert.Same(AutoSaveMode.FirstRun2, AutoSaveMode.ModeFor(4));
+        Assert.Same(SpotType.WebSpot, SpotType.FromValue(5));
+        Assert.Null(SpotType.FromValue(9));
+        Assert.Same(Direction.North, Direction.FromOrdinal(1));
+        Assert.Equal(4, Direction.OrdinalOf(Direction.West));
+        Assert.Same(AutoSaveMode.FirstRun, AutoSaveMode.ModeFor(4));
         Assert.Null(AutoSaveMode.ModeFor(3));
         Assert.Same(AspectRatio.Ratio4By3, AspectRatio.FromSlot(0));
         Assert.Equal(1.5f, AspectRatio.Ratio3By2.ToCode());
-        Assert.Same(NavigationAction.Forward2, NavigationAction.FromValue2(3));
-        Assert.True(EnumBase.NotEqual(Direction.North2, Direction.South2));
-        Assert.False(EnumBase.Equal(null, Direction.North2));
+        Assert.Same(NavigationAction.Forward, NavigationAction.FromValue(3));
+        Assert.True(EnumBase.NotEqual(Direction.North, Direction.South));
+        Assert.False(EnumBase.Equal(null, Direction.North));
     }
 }

@@ -37,7 +37,7 @@ public class PreferencesTests
             Assert.True(saved.Load(viewer.Controller.preferencesPath));
             Assert.Equal(0.7f, saved.TransTime);
             Assert.True(saved.LinesOn);
-            Assert.Same(AutoSaveMode.OnQuit2, saved.ClearCache);
+            Assert.Same(AutoSaveMode.OnQuit, saved.ClearCache);
             Assert.Equal(new object[] { Viewer.Sample }, saved.RecentFiles.ToArray());
         }
     }
@@ -80,7 +80,7 @@ public class PreferencesTests
         preferences.LinesOn = true;
         preferences.BackgroundOn = false;
         preferences.TransTime = 2.25f;
-        preferences.ClearCache = AutoSaveMode.OnProjectClose2;
+        preferences.ClearCache = AutoSaveMode.OnProjectClose;
         preferences.LowBitDepth = true;
         preferences.LowDithering = true;
         preferences.VSync = false;
@@ -99,7 +99,7 @@ public class PreferencesTests
         Assert.True(loaded.LinesOn && loaded.LowBitDepth && loaded.LowDithering);
         Assert.False(loaded.BackgroundOn || loaded.VSync || loaded.ShowStartupScreen || loaded.CheckUpdate || loaded.SmartCache);
         Assert.Equal(2.25f, loaded.TransTime);
-        Assert.Same(AutoSaveMode.OnProjectClose2, loaded.ClearCache);
+        Assert.Same(AutoSaveMode.OnProjectClose, loaded.ClearCache);
         Assert.Equal(7, loaded.MaxRecentFiles);
         Assert.Equal(3, loaded.MaxRecentUrls);
         Assert.Equal(new object[] { "/b.bvp", "/a.bvp" }, loaded.RecentFiles.ToArray());

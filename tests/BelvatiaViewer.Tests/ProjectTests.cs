@@ -83,7 +83,7 @@ public class ProjectTests
         using (Viewer viewer = new Viewer())
         {
             viewer.Open();
-            viewer.View.SetDocumentAndLayer(viewer.Controller.FindNode(FountainSquare), Direction.East2);
+            viewer.View.SetDocumentAndLayer(viewer.Controller.FindNode(FountainSquare), Direction.East);
             Assert.Equal("Belvatia Viewer - Fountain Square - East", viewer.Title);
             viewer.Click(0f, 0f);
             viewer.View.GoToStartupPoint();
@@ -185,18 +185,18 @@ public class ProjectTests
             byte[] data = archive.FindEntry(FountainSquare, out length);
             FlyFile point = new FlyFile(), pointCopy = new FlyFile();
             Assert.True(point.Load(null, data, ref length));
-            Assert.True(point.SetViewName("Hedge", Direction.West2));
+            Assert.True(point.SetViewName("Hedge", Direction.West));
             data = point.Serialize(null, ref length);
             Assert.True(pointCopy.Load(null, data, ref length));
-            Assert.Equal("Hedge", pointCopy.GetViewName(Direction.West2));
-            Assert.Equal("South", pointCopy.GetViewName(Direction.South2));
-            HotSpot spot = pointCopy.GetHotSpots(Direction.North2)[0];
+            Assert.Equal("Hedge", pointCopy.GetViewName(Direction.West));
+            Assert.Equal("South", pointCopy.GetViewName(Direction.South));
+            HotSpot spot = pointCopy.GetHotSpots(Direction.North)[0];
             Assert.Equal(new[] { -0.6f, -0.6f, -0.3f, -0.3f }, new[] { spot.Left, spot.Top, spot.Right, spot.Bottom });
 
             ProjectDocument project = new ProjectDocument(), projectCopy = new ProjectDocument();
             data = archive.FindFlyData(out length);
             Assert.True(project.Load(null, data, ref length));
-            project.SetDefault(EastGarden, Direction.West2);
+            project.SetDefault(EastGarden, Direction.West);
             project.SetAspectRatio(AspectRatio.Ratio4By3);
             project.GetRecordByName(EastGarden).SetDescription("rose garden");
             data = project.Save(null, ref length);
@@ -204,21 +204,21 @@ public class ProjectTests
             Assert.True(projectCopy.GetGpsEnabled());
             HitBox box = projectCopy.GetBackground();
             Assert.Equal(new[] { -122419500f, -37775000f, -122418000f, -37773500f }, new[] { box.Left, box.Top, box.Right, box.Bottom });
-            Assert.Same(Direction.West2, projectCopy.GetDefaultDirection());
+            Assert.Same(Direction.West, projectCopy.GetDefaultDirection());
             Assert.Same(AspectRatio.Ratio4By3, projectCopy.GetAspectRatio());
             ProjectRecord garden = projectCopy.GetRecordByName(EastGarden);
             Assert.Equal("rose garden", garden.GetDescription());
-            Assert.Same(Direction.East2, garden.GetDirection(Direction.East2));
+            Assert.Same(Direction.East, garden.GetDirection(Direction.East));
 
             ProjectRecord record = new ProjectRecord("", new[] { "a", "b", "c", "d" }, "", new[] { "e", "f", "g", "h" }, 1f, "a 100% note", "");
-            record.SetValue(Direction.West2, "w");
+            record.SetValue(Direction.West, "w");
             ProjectRecord recordCopy = new ProjectRecord();
             recordCopy.Deserialize(record.Serialize());
-            Assert.Equal("b", recordCopy.GetValue(Direction.East2));
-            Assert.Equal("w", recordCopy.GetValue(Direction.West2));
-            Assert.Equal("f", recordCopy.GetAltValue(Direction.East2));
+            Assert.Equal("b", recordCopy.GetValue(Direction.East));
+            Assert.Equal("w", recordCopy.GetValue(Direction.West));
+            Assert.Equal("f", recordCopy.GetAltValue(Direction.East));
             Assert.Equal("a 100% note", recordCopy.GetComment());
-            Assert.Same(Direction.North2, recordCopy.GetDirection(Direction.North2));
+            Assert.Same(Direction.North, recordCopy.GetDirection(Direction.North));
         }
         finally
         {
