@@ -21,7 +21,7 @@ namespace Controls
 		/// The entry for a display number, read from its screen the first time; a number no screen
 		/// has gives an entry with the unknown defaults.
 		/// </summary>
-		public ScreenInfo A(int number)
+		public ScreenInfo GetDisplay(int number)
 		{
 			ScreenInfo info = (ScreenInfo)displays[number];
 			if(info != null)

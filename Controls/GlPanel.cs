@@ -631,7 +631,7 @@ namespace Controls
 			if(newNum == checkNum && newNum != -1 && newNum != DisplayIndex)
 			{
 				// Display Number has changed.
-				DisplayChangedEventArgs args = new DisplayChangedEventArgs(Displays.A(DisplayIndex), Displays.A(newNum));
+				DisplayChangedEventArgs args = new DisplayChangedEventArgs(Displays.GetDisplay(DisplayIndex), Displays.GetDisplay(newNum));
 				DisplayIndex = newNum;
 
 				// Reset rendering context for new monitor.
@@ -1252,7 +1252,7 @@ namespace Controls
 		public ScreenInfo GetDisplayProfile()
 		{
 			// A copy is returned so callers cannot change the shared registry entry.
-			return Displays.A(DisplayIndex).Clone();
+			return Displays.GetDisplay(DisplayIndex).Clone();
 		}
 	}
 }

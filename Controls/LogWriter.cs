@@ -59,7 +59,7 @@ namespace Controls
 		}
 
 		//write a string
-		public void Write2(string text)
+		public void Write(string text)
 		{
 			if(frm.Created)
 				frm.AppendLines(text);
@@ -77,7 +77,7 @@ namespace Controls
 		public void WriteLine(string text)
 		{
 			text += System.Environment.NewLine;
-			this.Write2(text);
+			this.Write(text);
 		}
 
 		//clear window

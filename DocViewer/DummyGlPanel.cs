@@ -12,9 +12,9 @@ namespace DocViewer {
 		
 		private System.ComponentModel.IContainer components = null;
 
-		internal DummyGlPanel(App.Preferences.FileOpenOptions newPanel)
+		internal DummyGlPanel(App.Preferences.FileOpenOptions options)
 		{
-			owner = newPanel;
+			owner = options;
 			InitializeComponent();
 		}
 
@@ -83,8 +83,8 @@ namespace DocViewer {
 			int xtextureWidth = 64;
 			
 			byte [] thing;
-			DecodedImage g = new ImageDecoder();
-			g.DecodeFile("C:\\out.jpg", out thing, 64, 16);
+			DecodedImage decoder = new ImageDecoder();
+			decoder.DecodeFile("C:\\out.jpg", out thing, 64, 16);
 				
 			// Texture names belong to the current context; after a display change this runs again
 			// in the new context.

@@ -212,27 +212,27 @@ namespace Spots
     internal void Deserialize(string data)
     {
       // only the end is trimmed, so an empty name before the first space stays in its place...
-      string trimheap = data.TrimEnd();
-      string[] ts = trimheap.Split(' ');
+      string trimmed = data.TrimEnd();
+      string[] fields = trimmed.Split(' ');
       int i = 0;
-      name = ts[i++];
-      hasAltValues = Convert.ToBoolean(int.Parse(ts[i++]));
+      name = fields[i++];
+      hasAltValues = Convert.ToBoolean(int.Parse(fields[i++]));
 
       for (int j = 0; j < Direction.DirectionCount; j++)
-        values[j] = ts[i++];
+        values[j] = fields[i++];
 
-      description = Unescape(ts[i++]);
+      description = Unescape(fields[i++]);
       if (hasAltValues == true)
       {
         for (int j = 0; j < Direction.DirectionCount; j++)
-          altValues[j] = ts[i++];
+          altValues[j] = fields[i++];
       }
 
-      weight = float.Parse(ts[i++], System.Globalization.CultureInfo.InvariantCulture);
-      comment = Unescape(ts[i++]);
-      tag = Unescape(ts[i++]);
+      weight = float.Parse(fields[i++], System.Globalization.CultureInfo.InvariantCulture);
+      comment = Unescape(fields[i++]);
+      tag = Unescape(fields[i++]);
       for (int j = 0; j < Direction.DirectionCount; j++)
-        directions[j] = Direction.FromOrdinal(int.Parse(ts[i++]));
+        directions[j] = Direction.FromOrdinal(int.Parse(fields[i++]));
       modified = false;
     }
 

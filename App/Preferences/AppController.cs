@@ -75,7 +75,7 @@ namespace App.Preferences
 		/// </summary>
 		internal void ApplySettings()
 		{
-			MainView.SetRenderScale(preferences.TransTime);
+			MainView.SetTransitionTime(preferences.TransTime);
 			MainView.SetSelectedIndex(GetColorDepth());
 			MainView.SetRedrawFlag(preferences.LowDithering);
 			MainView.SetTileVisible(preferences.VSync);
@@ -332,7 +332,7 @@ namespace App.Preferences
 				return;
 			}
 			MainView.SetInteractive(value);
-			commentForm.SetSuppressed(value);
+			commentForm.SetInteractive(value);
 		}
 
 		/// <summary>

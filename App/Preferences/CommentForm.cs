@@ -15,14 +15,14 @@ namespace App.Preferences
 		/// </summary>
 		System.ComponentModel.Container components = null;
 
-		AppController irisArray;
-		bool isNormalized;
+		AppController controller;
+		bool interactive;
 		int panelResizex=0;
 		int panelResizey=0;
 
-		internal CommentForm(AppController k)
+		internal CommentForm(AppController controller)
 		{
-			irisArray = k;
+			this.controller = controller;
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();
 		}
@@ -115,21 +115,21 @@ namespace App.Preferences
 
 		private void CommentForm_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
-			// Keys are forwarded only while the window is in the state set by SetSuppressed(true).
-			if(!IsSuppressed()) return;
-			irisArray.HandleKeyDown(sender,e); 
+			// Keys are forwarded only while the window is in the state set by SetInteractive(true).
+			if(!IsInteractive()) return;
+			controller.HandleKeyDown(sender,e); 
 		}
 
-		private delegate void SetTextCallback(string textessence);
-		public void ShowComment(string textessence)
+		private delegate void SetTextCallback(string text);
+		public void ShowComment(string text)
 		{
 			if(textBox1.InvokeRequired)
 			{
 				// Cross-thread calls are queued onto the UI thread and return without waiting.
-				textBox1.BeginInvoke(new SetTextCallback(this.ShowComment), new object[]{textessence});
+				textBox1.BeginInvoke(new SetTextCallback(this.ShowComment), new object[]{text});
 				return;
 			}
-			textBox1.Text = global::Layout.LineEndings.ToCrLf(textessence);
+			textBox1.Text = global::Layout.LineEndings.ToCrLf(text);
 			textBox1.SelectionStart=0;
 			textBox1.SelectionLength=0;
 		}
@@ -138,7 +138,7 @@ namespace App.Preferences
 		bool isResize=false;
 		private void panelResize_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			if(!IsSuppressed()) return;
+			if(!IsInteractive()) return;
 			isResize=true;
 			// Records how far the cursor is from the bottom-right corner, so dragging keeps that
 			// distance instead of jumping the corner to the cursor.
@@ -153,7 +153,7 @@ namespace App.Preferences
 
 		private void panelResize_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			if(!IsSuppressed()) return;
+			if(!IsInteractive()) return;
 			if(isResize)
 			{
 				int newWidth = Control.MousePosition.X+panelResizex-Left;
@@ -163,14 +163,14 @@ namespace App.Preferences
 		}
 		#endregion
 
-		internal bool IsSuppressed()
+		internal bool IsInteractive()
 		{
-			return isNormalized;
+			return interactive;
 		}
 
-		internal void SetSuppressed(bool value)
+		internal void SetInteractive(bool value)
 		{
-			isNormalized = value;
+			interactive = value;
 		}
 
 		private void CommentForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
@@ -178,13 +178,13 @@ namespace App.Preferences
 			// The window is never really closed. Closing becomes a toggle through the controller,
 			// so the same instance can be shown again.
 			e.Cancel=true;
-			if(!IsSuppressed()) return;
-			irisArray.MainView.ToggleCommentWindow(this, new EventArgs());
+			if(!IsInteractive()) return;
+			controller.MainView.ToggleCommentWindow(this, new EventArgs());
 		}
 
 		private void CommentForm_Activated(object sender, System.EventArgs e)
 		{
-			irisArray.WindowActivated(this);
+			controller.WindowActivated(this);
 		}
 
 
@@ -211,7 +211,7 @@ namespace App.Preferences
 				// While the flag is false and the window is visible, every attempted move or
 				// resize is rewritten to the current bounds, which freezes the window in place.
 				case WM_WINDOWPOSCHANGING:
-					if(!IsSuppressed() && Visible)
+					if(!IsInteractive() && Visible)
 					{
 						WindowPos wp = (WindowPos) System.Runtime.InteropServices.Marshal.PtrToStructure(m.LParam, typeof(WindowPos));
 						wp.X=Left; wp.Y=Top; wp.Width=Width; wp.Height=Height;

@@ -18,8 +18,7 @@ namespace App.Preferences
 		public DownloadEventArgs(DownloadInfo dI, ProjectManager owner)
 		{
 			dataLength=dI.dataLength;
-			// TextNormalizer holds the count of bytes processed, as ToString shows.
-			bytesProcessed=dI.TextNormalizer;
+			bytesProcessed=dI.bytesProcessed;
 			isCompleted=dI.isCompleted;
 			isCancelled=dI.isCancelled;
 			isResumable=dI.isResumable;
@@ -41,7 +40,7 @@ namespace App.Preferences
 		public byte[] responseBytes;
 		public System.Collections.ArrayList chunks;
 		public int dataLength;
-		public int TextNormalizer;
+		public int bytesProcessed;
 		public System.Net.HttpWebRequest request;
 		public System.Net.HttpWebResponse response;
 		public Stream responseStream;
@@ -61,7 +60,7 @@ namespace App.Preferences
 			request = null;
 			// -1 means the length is not known yet.
 			dataLength = -1;
-			TextNormalizer = 0;
+			bytesProcessed = 0;
 			isAsync = true;
 		}
 
@@ -98,7 +97,7 @@ namespace App.Preferences
 			sb.Append("\twebpath: "+webPath+"\n");
 			sb.Append("\tlocalpath: "+localPath+"\n");
 			sb.Append("\tdatalength: "+dataLength.ToString()+"\n");
-			sb.Append("\tbytesProcessed: "+TextNormalizer.ToString()+"\n");
+			sb.Append("\tbytesProcessed: "+bytesProcessed.ToString()+"\n");
 			return sb.ToString();
 		}
 	}

@@ -49,15 +49,15 @@ namespace App.Preferences
 					byte[] chunk = new byte[read];
 					Buffer.BlockCopy(info.buffer, 0, chunk, 0, read);
 					info.chunks.Add(chunk);
-					info.TextNormalizer += read;
+					info.bytesProcessed += read;
 					if (info.dataLength > 0)
 					{
-						int now = (int)((long)info.TextNormalizer * 100 / info.dataLength);
+						int now = (int)((long)info.bytesProcessed * 100 / info.dataLength);
 						owner.controller.MainView.AdvanceProgress((short)(now - percent));
 						percent = now;
 					}
 				}
-				info.responseBytes = new byte[info.TextNormalizer];
+				info.responseBytes = new byte[info.bytesProcessed];
 				int offset = 0;
 				foreach (byte[] chunk in info.chunks)
 				{

@@ -20,8 +20,8 @@ public class GlBrowserView : GlPanel
 		/// Required designer variable.
 		/// </summary>
 		System.ComponentModel.Container components = null;
-		MainForm mv;	
-		AppController mn;
+		MainForm mainForm;	
+		AppController controller;
 
 		/// <summary>
 		/// Set in CreateContext: 85 when the display's refresh rate is zero, otherwise that value.
@@ -71,13 +71,13 @@ public class GlBrowserView : GlPanel
 		bool isActivated;
 		float animationtime;
 		bool isAnimating;
-		float zoomRatio = 1.0f;
+		float transitionTime = 1.0f;
 		bool showHotspots = true;
 
-		internal GlBrowserView(MainForm MainViewer, AppController GM)
+		internal GlBrowserView(MainForm mainForm, AppController controller)
 		{
-			mv = MainViewer;
-			mn = GM;
+			this.mainForm = mainForm;
+			this.controller = controller;
 
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();
@@ -112,12 +112,12 @@ public class GlBrowserView : GlPanel
 
 		public override void CreateContext() 
 		{
-			if(Displays.A(DisplayIndex).Refresh==0)
+			if(Displays.GetDisplay(DisplayIndex).Refresh==0)
 			{
 				zoomspeed = 85.0f;
 			}else
 			{
-				zoomspeed = Displays.A(DisplayIndex).Refresh;
+				zoomspeed = Displays.GetDisplay(DisplayIndex).Refresh;
 			}
 
 			bitmapWidth = 1024;
@@ -244,7 +244,7 @@ public class GlBrowserView : GlPanel
 			if(UITexture == null) UITexture = new byte[bitmapWidth*bitmapHeight*(ColorDepth>>3)];
 			// Input stays locked until the page is shown or the animation ends, where it is
 			// unlocked again.
-			mv.SetInputLocked(true);
+			mainForm.SetInputLocked(true);
 
 			isActivated=true;
 					
@@ -280,8 +280,8 @@ public class GlBrowserView : GlPanel
 				this.isActivated=false;
 				Render();
 
-				mv.SetInputLocked(false);
-				mn.SetWindowsInteractive(true);
+				mainForm.SetInputLocked(false);
+				controller.SetWindowsInteractive(true);
 
 				return;
 			}
@@ -329,9 +329,9 @@ public class GlBrowserView : GlPanel
 			this.scrollOffset = offset;
 		}
 
-		internal void SetZoom2(float ZR)
+		internal void SetTransitionTime(float seconds)
 		{
-			this.zoomRatio = ZR;
+			this.transitionTime = seconds;
 		}
 
 		internal void SetColorDepth(int depth)
@@ -443,8 +443,8 @@ public class GlBrowserView : GlPanel
 
 			this.isActivated=false;
 
-			mv.SetInputLocked(false);
-			mn.SetWindowsInteractive(true);
+			mainForm.SetInputLocked(false);
+			controller.SetWindowsInteractive(true);
 
 			// Sends a synthetic mouse move so the hotspot under a still cursor is picked up again
 			// after the page change.
@@ -459,9 +459,9 @@ public class GlBrowserView : GlPanel
 
 		private bool Animate(float time)
 		{
-			// zoomRatio is the animation length in seconds. For example, at 0.5 s an elapsed time
+			// transitionTime is the animation length in seconds. For example, at 0.5 s an elapsed time
 			// of 0.25 gives progress 0.5.
-			float progress = time/zoomRatio;
+			float progress = time/transitionTime;
 			if(TexTrans<1.0f && progress<1.0f)
 			{
 				// Smoothstep 3p²-2p³: p=0.5 gives 0.5, and the motion eases in and out.
@@ -542,7 +542,7 @@ public class GlBrowserView : GlPanel
 					float buttonHeight = 0.14f;
 					// Dividing by the project's aspect ratio keeps the button's shape independent of the
 					// viewport's proportions.
-					float buttonWidth = buttonHeight/mn.projectManager.GetCurrentProject().GetAspectRatio().ToCode();
+					float buttonWidth = buttonHeight/controller.projectManager.GetCurrentProject().GetAspectRatio().ToCode();
 					DrawTexturedQuad(centerX-buttonWidth/2.0f, centerY-buttonHeight/2.0f, centerX+buttonWidth/2.0f, centerY+buttonHeight/2.0f, TexCoords);
 					// Unbinding keeps following untextured quads from picking up the button image.
 					Gl.glBindTexture(TextureTarget,0);
@@ -578,7 +578,7 @@ public class GlBrowserView : GlPanel
 			file.Read(buffer, 0, (int)file.Length);
 			file.Close();
 
-			mn.projectManager.imageDecoder.Decode(buffer,hotspotName, out hotspotHotspot, 128, 32);
+			controller.projectManager.imageDecoder.Decode(buffer,hotspotName, out hotspotHotspot, 128, 32);
 
 			Gl.glBindTexture(TextureTarget, numBind);
 			Gl.glTexParameteri(TextureTarget, Gl.GL_TEXTURE_MIN_FILTER, TextureMinFilter);

@@ -13,9 +13,9 @@ namespace App.Preferences
         private System.ComponentModel.Container components = null;
 
 		private AppController parent;
-		internal HostForm(AppController p)
+		internal HostForm(AppController parent)
 		{
-			parent = p;
+			this.parent = parent;
 			this.InitializeComponent();
 		}
 

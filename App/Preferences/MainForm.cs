@@ -62,7 +62,7 @@ namespace App.Preferences
 		internal bool inputLocked;
 		private bool previewFlag;
 		private bool suspended;
-		private float renderScale;
+		private float transitionTime;
 		
 		private HotSpot[] hotspotCopies = new HotSpot[HotSpot.MaxBoxes];
 		
@@ -154,9 +154,9 @@ namespace App.Preferences
         [DllImport("user32.dll", EntryPoint = "LoadCursorFromFileW", CharSet = CharSet.Unicode)]
         public static extern IntPtr LoadCursorFromFile(IntPtr hinst, string lpszCursor);
 
-		internal MainForm(AppController frm)
+		internal MainForm(AppController controller)
 		{
-			controller = frm;
+			this.controller = controller;
 			this.InitializeComponent();
 
 			pathBoxLabel.Text = "";
@@ -1846,12 +1846,12 @@ namespace App.Preferences
 		/// <summary>
 		/// The view is updated only when the scale actually changes.
 		/// </summary>
-		internal void SetRenderScale(float scale)
+		internal void SetTransitionTime(float time)
 		{
-			if (scale != this.renderScale)
+			if (time != this.transitionTime)
 			{
-				this.renderScale = scale;
-				glViewport.SetZoom2(scale);
+				this.transitionTime = time;
+				glViewport.SetTransitionTime(time);
 			}	
 		}
 

@@ -29,7 +29,7 @@ public class PreferencesTests
             options.SaveSettings();
             options.Dispose();
 
-            Assert.Equal(0.7f, (float)Viewer.Field(viewer.View, "renderScale"));
+            Assert.Equal(0.7f, (float)Viewer.Field(viewer.View, "transitionTime"));
             MenuItem recent = viewer.View.Menu.MenuItems[0].MenuItems[2];
             Assert.Equal(3, recent.MenuItems.Count);
             Preferences2 saved = new Preferences2();

@@ -88,14 +88,14 @@ public class WindowTests
         using (Viewer viewer = new Viewer())
         {
             viewer.Open();
-            Assert.True(viewer.View.IsInteractive() && viewer.Controller.commentForm.IsSuppressed());
+            Assert.True(viewer.View.IsInteractive() && viewer.Controller.commentForm.IsInteractive());
             viewer.Controller.preferences.TransTime = 1f;
             viewer.Controller.ApplySettings();
             viewer.Click(0f, 0f);
-            Assert.False(viewer.View.IsInteractive() || viewer.Controller.commentForm.IsSuppressed());
+            Assert.False(viewer.View.IsInteractive() || viewer.Controller.commentForm.IsInteractive());
             viewer.Click(0.9f, 0f);
             Assert.True(viewer.Shows("Belvatia Viewer - North Gate - North"));
-            Assert.True(viewer.Controller.commentForm.IsSuppressed());
+            Assert.True(viewer.Controller.commentForm.IsInteractive());
             viewer.View.SetSuspended(true);
             Assert.False((bool)Viewer.Field(viewer.View.glViewport, "showHotspots"));
         }
