@@ -126,36 +126,36 @@ namespace Configuration
         /// exception, including a missing element or attribute, a malformed value or a failed
         /// default save; fields set before the failure keep their new values.
         /// </summary>
-        internal bool Load(string f)
+        internal bool Load(string path)
         {
-            System.Xml.XmlTextReader h = null;
+            System.Xml.XmlTextReader reader = null;
             try
             {
                 // A missing file is not an error: defaults are applied and written to the same
                 // path, and the result is true even if that save fails.
-                if (!System.IO.File.Exists(f))
+                if (!System.IO.File.Exists(path))
                 {
-                    ResetToDefaults(f);
+                    ResetToDefaults(path);
                     return true;
                 }
-                System.Xml.XmlDocument g = new System.Xml.XmlDocument();
-                h = new System.Xml.XmlTextReader(f);
+                System.Xml.XmlDocument document = new System.Xml.XmlDocument();
+                reader = new System.Xml.XmlTextReader(path);
                 // With no resolver, external entities and DTDs referenced by the file are not
                 // fetched while it is read.
-                h.XmlResolver = null;
-                h.WhitespaceHandling = System.Xml.WhitespaceHandling.None;
-                h.MoveToContent();
-                g.Load(h);
-                h.Close();
-                System.Xml.XmlNode i = g.SelectSingleNode("/prefs");
+                reader.XmlResolver = null;
+                reader.WhitespaceHandling = System.Xml.WhitespaceHandling.None;
+                reader.MoveToContent();
+                document.Load(reader);
+                reader.Close();
+                System.Xml.XmlNode node = document.SelectSingleNode("/prefs");
                 // The version element is required; if it is absent the following null dereference
                 // throws and Load returns false.
-                FileVersion = i.SelectSingleNode("versionnumber").Attributes.GetNamedItem("value").Value;
+                FileVersion = node.SelectSingleNode("versionnumber").Attributes.GetNamedItem("value").Value;
 
                 //Support for early versions
                 if (FileVersion == "0")
                 {
-                    ResetToDefaults(f);
+                    ResetToDefaults(path);
                     return true;
                 }
                 // A file written by an older version is discarded and replaced by defaults, so any
@@ -163,125 +163,125 @@ namespace Configuration
                 // read as is.
                 if (CompareVersions(FileVersion, CurrentVersion) == -1)
                 {
-                    ResetToDefaults(f);
+                    ResetToDefaults(path);
                     return true;
                 }
 
-                LinesOn = Boolean.Parse(i.SelectSingleNode("lineson").Attributes.GetNamedItem("value").Value);
-                BackgroundOn = Boolean.Parse(i.SelectSingleNode("backgroundon").Attributes.GetNamedItem("value").Value);
+                LinesOn = Boolean.Parse(node.SelectSingleNode("lineson").Attributes.GetNamedItem("value").Value);
+                BackgroundOn = Boolean.Parse(node.SelectSingleNode("backgroundon").Attributes.GetNamedItem("value").Value);
                 // Parsed with the invariant culture to match Save, so a value like 1.5 survives a
                 // locale that uses a comma as decimal separator.
-                TransTime = float.Parse(i.SelectSingleNode("transtime").Attributes.GetNamedItem("value").Value, System.Globalization.CultureInfo.InvariantCulture);
+                TransTime = float.Parse(node.SelectSingleNode("transtime").Attributes.GetNamedItem("value").Value, System.Globalization.CultureInfo.InvariantCulture);
                 // The file stores the integer code from ToCode and maps it back with ModeFor, so
                 // those two must stay inverse for the round trip to hold.
-                ClearCache = global::Spots.AutoSaveMode.ModeFor(Int32.Parse(i.SelectSingleNode("clearcache").Attributes.GetNamedItem("value").Value));
-                LowBitDepth = Boolean.Parse(i.SelectSingleNode("lowbitdepth").Attributes.GetNamedItem("value").Value);
-                LimitWindowSize = Boolean.Parse(i.SelectSingleNode("limitwindowsize").Attributes.GetNamedItem("value").Value);
-                LowDithering = Boolean.Parse(i.SelectSingleNode("lowdithering").Attributes.GetNamedItem("value").Value);
-                VSync = Boolean.Parse(i.SelectSingleNode("vsync").Attributes.GetNamedItem("value").Value);
-                ShowStartupScreen = Boolean.Parse(i.SelectSingleNode("showstartupscreen").Attributes.GetNamedItem("value").Value);
-                SmartCache = Boolean.Parse(i.SelectSingleNode("smartcache").Attributes.GetNamedItem("value").Value);
+                ClearCache = global::Spots.AutoSaveMode.ModeFor(Int32.Parse(node.SelectSingleNode("clearcache").Attributes.GetNamedItem("value").Value));
+                LowBitDepth = Boolean.Parse(node.SelectSingleNode("lowbitdepth").Attributes.GetNamedItem("value").Value);
+                LimitWindowSize = Boolean.Parse(node.SelectSingleNode("limitwindowsize").Attributes.GetNamedItem("value").Value);
+                LowDithering = Boolean.Parse(node.SelectSingleNode("lowdithering").Attributes.GetNamedItem("value").Value);
+                VSync = Boolean.Parse(node.SelectSingleNode("vsync").Attributes.GetNamedItem("value").Value);
+                ShowStartupScreen = Boolean.Parse(node.SelectSingleNode("showstartupscreen").Attributes.GetNamedItem("value").Value);
+                SmartCache = Boolean.Parse(node.SelectSingleNode("smartcache").Attributes.GetNamedItem("value").Value);
 
                 // Window bounds are optional: a missing ratio element leaves that bound as it was,
                 // which is null on a fresh instance, and Save then omits it as well.
-                i = g.SelectSingleNode("/prefs/browserwindow/ratio0");
-                if (i != null)
+                node = document.SelectSingleNode("/prefs/browserwindow/ratio0");
+                if (node != null)
                 {
                     BrowserWindow.Primary = new WindowBounds();
-                    BrowserWindow.Primary.X = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("x").Value);
-                    BrowserWindow.Primary.Y = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("y").Value);
-                    BrowserWindow.Primary.Width = Int32.Parse(i.SelectSingleNode("size").Attributes.GetNamedItem("width").Value);
-                    BrowserWindow.Primary.Height = Int32.Parse(i.SelectSingleNode("size").Attributes.GetNamedItem("height").Value);
+                    BrowserWindow.Primary.X = Int32.Parse(node.SelectSingleNode("location").Attributes.GetNamedItem("x").Value);
+                    BrowserWindow.Primary.Y = Int32.Parse(node.SelectSingleNode("location").Attributes.GetNamedItem("y").Value);
+                    BrowserWindow.Primary.Width = Int32.Parse(node.SelectSingleNode("size").Attributes.GetNamedItem("width").Value);
+                    BrowserWindow.Primary.Height = Int32.Parse(node.SelectSingleNode("size").Attributes.GetNamedItem("height").Value);
                 }
-                i = g.SelectSingleNode("/prefs/browserwindow/ratio1");
-                if (i != null)
+                node = document.SelectSingleNode("/prefs/browserwindow/ratio1");
+                if (node != null)
                 {
                     BrowserWindow.Secondary = new WindowBounds();
-                    BrowserWindow.Secondary.X = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("x").Value);
-                    BrowserWindow.Secondary.Y = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("y").Value);
-                    BrowserWindow.Secondary.Width = Int32.Parse(i.SelectSingleNode("size").Attributes.GetNamedItem("width").Value);
-                    BrowserWindow.Secondary.Height = Int32.Parse(i.SelectSingleNode("size").Attributes.GetNamedItem("height").Value);
+                    BrowserWindow.Secondary.X = Int32.Parse(node.SelectSingleNode("location").Attributes.GetNamedItem("x").Value);
+                    BrowserWindow.Secondary.Y = Int32.Parse(node.SelectSingleNode("location").Attributes.GetNamedItem("y").Value);
+                    BrowserWindow.Secondary.Width = Int32.Parse(node.SelectSingleNode("size").Attributes.GetNamedItem("width").Value);
+                    BrowserWindow.Secondary.Height = Int32.Parse(node.SelectSingleNode("size").Attributes.GetNamedItem("height").Value);
                 }
-                i = g.SelectSingleNode("/prefs/mapwindow/ratio0");
-                if (i != null)
+                node = document.SelectSingleNode("/prefs/mapwindow/ratio0");
+                if (node != null)
                 {
                     MapWindow.Primary = new WindowBounds();
-                    MapWindow.Primary.X = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("x").Value);
-                    MapWindow.Primary.Y = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("y").Value);
-                    MapWindow.Primary.Width = Int32.Parse(i.SelectSingleNode("size").Attributes.GetNamedItem("width").Value);
-                    MapWindow.Primary.Height = Int32.Parse(i.SelectSingleNode("size").Attributes.GetNamedItem("height").Value);
+                    MapWindow.Primary.X = Int32.Parse(node.SelectSingleNode("location").Attributes.GetNamedItem("x").Value);
+                    MapWindow.Primary.Y = Int32.Parse(node.SelectSingleNode("location").Attributes.GetNamedItem("y").Value);
+                    MapWindow.Primary.Width = Int32.Parse(node.SelectSingleNode("size").Attributes.GetNamedItem("width").Value);
+                    MapWindow.Primary.Height = Int32.Parse(node.SelectSingleNode("size").Attributes.GetNamedItem("height").Value);
                 }
-                i = g.SelectSingleNode("/prefs/mapwindow/ratio1");
-                if (i != null)
+                node = document.SelectSingleNode("/prefs/mapwindow/ratio1");
+                if (node != null)
                 {
                     MapWindow.Secondary = new WindowBounds();
-                    MapWindow.Secondary.X = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("x").Value);
-                    MapWindow.Secondary.Y = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("y").Value);
-                    MapWindow.Secondary.Width = Int32.Parse(i.SelectSingleNode("size").Attributes.GetNamedItem("width").Value);
-                    MapWindow.Secondary.Height = Int32.Parse(i.SelectSingleNode("size").Attributes.GetNamedItem("height").Value);
+                    MapWindow.Secondary.X = Int32.Parse(node.SelectSingleNode("location").Attributes.GetNamedItem("x").Value);
+                    MapWindow.Secondary.Y = Int32.Parse(node.SelectSingleNode("location").Attributes.GetNamedItem("y").Value);
+                    MapWindow.Secondary.Width = Int32.Parse(node.SelectSingleNode("size").Attributes.GetNamedItem("width").Value);
+                    MapWindow.Secondary.Height = Int32.Parse(node.SelectSingleNode("size").Attributes.GetNamedItem("height").Value);
                 }
-                i = g.SelectSingleNode("/prefs/commentwindow/ratio0");
-                if (i != null)
+                node = document.SelectSingleNode("/prefs/commentwindow/ratio0");
+                if (node != null)
                 {
                     CommentWindow.Primary = new WindowBounds();
-                    CommentWindow.Primary.X = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("x").Value);
-                    CommentWindow.Primary.Y = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("y").Value);
-                    CommentWindow.Primary.Width = Int32.Parse(i.SelectSingleNode("size").Attributes.GetNamedItem("width").Value);
-                    CommentWindow.Primary.Height = Int32.Parse(i.SelectSingleNode("size").Attributes.GetNamedItem("height").Value);
+                    CommentWindow.Primary.X = Int32.Parse(node.SelectSingleNode("location").Attributes.GetNamedItem("x").Value);
+                    CommentWindow.Primary.Y = Int32.Parse(node.SelectSingleNode("location").Attributes.GetNamedItem("y").Value);
+                    CommentWindow.Primary.Width = Int32.Parse(node.SelectSingleNode("size").Attributes.GetNamedItem("width").Value);
+                    CommentWindow.Primary.Height = Int32.Parse(node.SelectSingleNode("size").Attributes.GetNamedItem("height").Value);
                 }
-                i = g.SelectSingleNode("/prefs/commentwindow/ratio1");
-                if (i != null)
+                node = document.SelectSingleNode("/prefs/commentwindow/ratio1");
+                if (node != null)
                 {
                     CommentWindow.Secondary = new WindowBounds();
-                    CommentWindow.Secondary.X = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("x").Value);
-                    CommentWindow.Secondary.Y = Int32.Parse(i.SelectSingleNode("location").Attributes.GetNamedItem("y").Value);
-                    CommentWindow.Secondary.Width = Int32.Parse(i.SelectSingleNode("size").Attributes.GetNamedItem("width").Value);
-                    CommentWindow.Secondary.Height = Int32.Parse(i.SelectSingleNode("size").Attributes.GetNamedItem("height").Value);
+                    CommentWindow.Secondary.X = Int32.Parse(node.SelectSingleNode("location").Attributes.GetNamedItem("x").Value);
+                    CommentWindow.Secondary.Y = Int32.Parse(node.SelectSingleNode("location").Attributes.GetNamedItem("y").Value);
+                    CommentWindow.Secondary.Width = Int32.Parse(node.SelectSingleNode("size").Attributes.GetNamedItem("width").Value);
+                    CommentWindow.Secondary.Height = Int32.Parse(node.SelectSingleNode("size").Attributes.GetNamedItem("height").Value);
                 }
 
                 //Clear the recent lists before filling them
                 ClearRecentLists();
 
-                i = g.SelectSingleNode("/prefs/recentfiles");
-                if (i != null)
+                node = document.SelectSingleNode("/prefs/recentfiles");
+                if (node != null)
                 {
                     // The limit is read before the entries so that AddRecentFile trims against the
                     // stored limit and not a stale one.
-                    MaxRecentFiles = Int32.Parse(i.Attributes.GetNamedItem("value").Value);
+                    MaxRecentFiles = Int32.Parse(node.Attributes.GetNamedItem("value").Value);
                     // Children are walked from last to first because AddRecentFile inserts at the
                     // front; this restores the saved order, newest first. Every child must have a
                     // path attribute or Load fails.
-                    System.Xml.XmlNode i2 = i.LastChild;
-                    while (i2 != null)
+                    System.Xml.XmlNode child = node.LastChild;
+                    while (child != null)
                     {
-                        AddRecentFile(i2.Attributes.GetNamedItem("path").Value);
-                        i2 = i2.PreviousSibling;
+                        AddRecentFile(child.Attributes.GetNamedItem("path").Value);
+                        child = child.PreviousSibling;
                     }
                 }
-                i = g.SelectSingleNode("/prefs/recenturls");
-                if (i != null)
+                node = document.SelectSingleNode("/prefs/recenturls");
+                if (node != null)
                 {
                     // The same ordering rule as for recent files applies here, with the url
                     // attribute.
-                    MaxRecentUrls = Int32.Parse(i.Attributes.GetNamedItem("value").Value);
-                    System.Xml.XmlNode i2 = i.LastChild;
-                    while (i2 != null)
+                    MaxRecentUrls = Int32.Parse(node.Attributes.GetNamedItem("value").Value);
+                    System.Xml.XmlNode child = node.LastChild;
+                    while (child != null)
                     {
-                        AddRecentUrl(i2.Attributes.GetNamedItem("url").Value);
-                        i2 = i2.PreviousSibling;
+                        AddRecentUrl(child.Attributes.GetNamedItem("url").Value);
+                        child = child.PreviousSibling;
                     }
                 }
                 // Update settings are optional, so files that lack them still load and keep the
                 // current field values.
-                i = g.SelectSingleNode("/prefs/checkupdate");
-                if (i != null)
+                node = document.SelectSingleNode("/prefs/checkupdate");
+                if (node != null)
                 {
-                    CheckUpdate = Boolean.Parse(i.Attributes.GetNamedItem("value").Value);
+                    CheckUpdate = Boolean.Parse(node.Attributes.GetNamedItem("value").Value);
                 }
-                i = g.SelectSingleNode("/prefs/ignoredupdate");
-                if (i != null)
+                node = document.SelectSingleNode("/prefs/ignoredupdate");
+                if (node != null)
                 {
-                    IgnoredUpdate = i.Attributes.GetNamedItem("value").Value;
+                    IgnoredUpdate = node.Attributes.GetNamedItem("value").Value;
                 }
 
                 //Analysing XML data went ok
@@ -290,7 +290,7 @@ namespace Configuration
             }
             catch (Exception)
             {
-                if (h != null) h.Close();
+                if (reader != null) reader.Close();
             }
             return false;
         }
@@ -300,188 +300,188 @@ namespace Configuration
         /// the existing file untouched; only the final write replaces it. Returns false on any
         /// exception.
         /// </summary>
-        internal bool Save(string f)
+        internal bool Save(string path)
         {
             try
             {
-                System.IO.MemoryStream g = new System.IO.MemoryStream();
-                System.Xml.XmlTextWriter h = new System.Xml.XmlTextWriter(g, System.Text.Encoding.UTF8);
-                h.Formatting = System.Xml.Formatting.Indented;
-                h.WriteStartDocument();
-                h.WriteStartElement("prefs");
-                h.WriteStartElement("versionnumber");
+                System.IO.MemoryStream buffer = new System.IO.MemoryStream();
+                System.Xml.XmlTextWriter writer = new System.Xml.XmlTextWriter(buffer, System.Text.Encoding.UTF8);
+                writer.Formatting = System.Xml.Formatting.Indented;
+                writer.WriteStartDocument();
+                writer.WriteStartElement("prefs");
+                writer.WriteStartElement("versionnumber");
                 // FileVersion is written, not CurrentVersion, so saving a file loaded from a newer
                 // version keeps that newer number.
-                h.WriteAttributeString("value", FileVersion);
-                h.WriteEndElement();
-                h.WriteStartElement("lineson");
-                h.WriteAttributeString("value", LinesOn.ToString());
-                h.WriteEndElement();
-                h.WriteStartElement("backgroundon");
-                h.WriteAttributeString("value", BackgroundOn.ToString());
-                h.WriteEndElement();
-                h.WriteStartElement("transtime");
+                writer.WriteAttributeString("value", FileVersion);
+                writer.WriteEndElement();
+                writer.WriteStartElement("lineson");
+                writer.WriteAttributeString("value", LinesOn.ToString());
+                writer.WriteEndElement();
+                writer.WriteStartElement("backgroundon");
+                writer.WriteAttributeString("value", BackgroundOn.ToString());
+                writer.WriteEndElement();
+                writer.WriteStartElement("transtime");
                 // Invariant culture keeps the decimal point readable by Load on every locale.
-                h.WriteAttributeString("value", TransTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                h.WriteEndElement();
-                h.WriteStartElement("clearcache");
-                h.WriteAttributeString("value", ClearCache.ToCode().ToString());
-                h.WriteEndElement();
-                h.WriteStartElement("lowbitdepth");
-                h.WriteAttributeString("value", LowBitDepth.ToString());
-                h.WriteEndElement();
-                h.WriteStartElement("limitwindowsize");
-                h.WriteAttributeString("value", LimitWindowSize.ToString());
-                h.WriteEndElement();
-                h.WriteStartElement("lowdithering");
-                h.WriteAttributeString("value", LowDithering.ToString());
-                h.WriteEndElement();
-                h.WriteStartElement("vsync");
-                h.WriteAttributeString("value", VSync.ToString());
-                h.WriteEndElement();
-                h.WriteStartElement("showstartupscreen");
-                h.WriteAttributeString("value", ShowStartupScreen.ToString());
-                h.WriteEndElement();
-                h.WriteStartElement("smartcache");
-                h.WriteAttributeString("value", SmartCache.ToString());
-                h.WriteEndElement();
-                h.WriteStartElement("browserwindow");
+                writer.WriteAttributeString("value", TransTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                writer.WriteEndElement();
+                writer.WriteStartElement("clearcache");
+                writer.WriteAttributeString("value", ClearCache.ToCode().ToString());
+                writer.WriteEndElement();
+                writer.WriteStartElement("lowbitdepth");
+                writer.WriteAttributeString("value", LowBitDepth.ToString());
+                writer.WriteEndElement();
+                writer.WriteStartElement("limitwindowsize");
+                writer.WriteAttributeString("value", LimitWindowSize.ToString());
+                writer.WriteEndElement();
+                writer.WriteStartElement("lowdithering");
+                writer.WriteAttributeString("value", LowDithering.ToString());
+                writer.WriteEndElement();
+                writer.WriteStartElement("vsync");
+                writer.WriteAttributeString("value", VSync.ToString());
+                writer.WriteEndElement();
+                writer.WriteStartElement("showstartupscreen");
+                writer.WriteAttributeString("value", ShowStartupScreen.ToString());
+                writer.WriteEndElement();
+                writer.WriteStartElement("smartcache");
+                writer.WriteAttributeString("value", SmartCache.ToString());
+                writer.WriteEndElement();
+                writer.WriteStartElement("browserwindow");
                 if (BrowserWindow.Primary != null)
                 {
-                    h.WriteStartElement("ratio0");
-                    h.WriteStartElement("location");
-                    h.WriteAttributeString("x", BrowserWindow.Primary.X.ToString());
-                    h.WriteAttributeString("y", BrowserWindow.Primary.Y.ToString());
-                    h.WriteEndElement();
-                    h.WriteStartElement("size");
-                    h.WriteAttributeString("width", BrowserWindow.Primary.Width.ToString());
-                    h.WriteAttributeString("height", BrowserWindow.Primary.Height.ToString());
-                    h.WriteEndElement();
-                    h.WriteEndElement();
+                    writer.WriteStartElement("ratio0");
+                    writer.WriteStartElement("location");
+                    writer.WriteAttributeString("x", BrowserWindow.Primary.X.ToString());
+                    writer.WriteAttributeString("y", BrowserWindow.Primary.Y.ToString());
+                    writer.WriteEndElement();
+                    writer.WriteStartElement("size");
+                    writer.WriteAttributeString("width", BrowserWindow.Primary.Width.ToString());
+                    writer.WriteAttributeString("height", BrowserWindow.Primary.Height.ToString());
+                    writer.WriteEndElement();
+                    writer.WriteEndElement();
                 }
                 if (BrowserWindow.Secondary != null)
                 {
-                    h.WriteStartElement("ratio1");
-                    h.WriteStartElement("location");
-                    h.WriteAttributeString("x", BrowserWindow.Secondary.X.ToString());
-                    h.WriteAttributeString("y", BrowserWindow.Secondary.Y.ToString());
-                    h.WriteEndElement();
-                    h.WriteStartElement("size");
-                    h.WriteAttributeString("width", BrowserWindow.Secondary.Width.ToString());
-                    h.WriteAttributeString("height", BrowserWindow.Secondary.Height.ToString());
-                    h.WriteEndElement();
-                    h.WriteEndElement();
+                    writer.WriteStartElement("ratio1");
+                    writer.WriteStartElement("location");
+                    writer.WriteAttributeString("x", BrowserWindow.Secondary.X.ToString());
+                    writer.WriteAttributeString("y", BrowserWindow.Secondary.Y.ToString());
+                    writer.WriteEndElement();
+                    writer.WriteStartElement("size");
+                    writer.WriteAttributeString("width", BrowserWindow.Secondary.Width.ToString());
+                    writer.WriteAttributeString("height", BrowserWindow.Secondary.Height.ToString());
+                    writer.WriteEndElement();
+                    writer.WriteEndElement();
                 }
-                h.WriteEndElement();
-                h.WriteStartElement("mapwindow");
+                writer.WriteEndElement();
+                writer.WriteStartElement("mapwindow");
                 if (MapWindow.Primary != null)
                 {
-                    h.WriteStartElement("ratio0");
-                    h.WriteStartElement("location");
-                    h.WriteAttributeString("x", MapWindow.Primary.X.ToString());
-                    h.WriteAttributeString("y", MapWindow.Primary.Y.ToString());
-                    h.WriteEndElement();
-                    h.WriteStartElement("size");
-                    h.WriteAttributeString("width", MapWindow.Primary.Width.ToString());
-                    h.WriteAttributeString("height", MapWindow.Primary.Height.ToString());
-                    h.WriteEndElement();
-                    h.WriteEndElement();
+                    writer.WriteStartElement("ratio0");
+                    writer.WriteStartElement("location");
+                    writer.WriteAttributeString("x", MapWindow.Primary.X.ToString());
+                    writer.WriteAttributeString("y", MapWindow.Primary.Y.ToString());
+                    writer.WriteEndElement();
+                    writer.WriteStartElement("size");
+                    writer.WriteAttributeString("width", MapWindow.Primary.Width.ToString());
+                    writer.WriteAttributeString("height", MapWindow.Primary.Height.ToString());
+                    writer.WriteEndElement();
+                    writer.WriteEndElement();
                 }
                 if (MapWindow.Secondary != null)
                 {
-                    h.WriteStartElement("ratio1");
-                    h.WriteStartElement("location");
-                    h.WriteAttributeString("x", MapWindow.Secondary.X.ToString());
-                    h.WriteAttributeString("y", MapWindow.Secondary.Y.ToString());
-                    h.WriteEndElement();
-                    h.WriteStartElement("size");
-                    h.WriteAttributeString("width", MapWindow.Secondary.Width.ToString());
-                    h.WriteAttributeString("height", MapWindow.Secondary.Height.ToString());
-                    h.WriteEndElement();
-                    h.WriteEndElement();
+                    writer.WriteStartElement("ratio1");
+                    writer.WriteStartElement("location");
+                    writer.WriteAttributeString("x", MapWindow.Secondary.X.ToString());
+                    writer.WriteAttributeString("y", MapWindow.Secondary.Y.ToString());
+                    writer.WriteEndElement();
+                    writer.WriteStartElement("size");
+                    writer.WriteAttributeString("width", MapWindow.Secondary.Width.ToString());
+                    writer.WriteAttributeString("height", MapWindow.Secondary.Height.ToString());
+                    writer.WriteEndElement();
+                    writer.WriteEndElement();
                 }
-                h.WriteEndElement();
-                h.WriteStartElement("commentwindow");
+                writer.WriteEndElement();
+                writer.WriteStartElement("commentwindow");
                 if (CommentWindow.Primary != null)
                 {
-                    h.WriteStartElement("ratio0");
-                    h.WriteStartElement("location");
-                    h.WriteAttributeString("x", CommentWindow.Primary.X.ToString());
-                    h.WriteAttributeString("y", CommentWindow.Primary.Y.ToString());
-                    h.WriteEndElement();
-                    h.WriteStartElement("size");
-                    h.WriteAttributeString("width", CommentWindow.Primary.Width.ToString());
-                    h.WriteAttributeString("height", CommentWindow.Primary.Height.ToString());
-                    h.WriteEndElement();
-                    h.WriteEndElement();
+                    writer.WriteStartElement("ratio0");
+                    writer.WriteStartElement("location");
+                    writer.WriteAttributeString("x", CommentWindow.Primary.X.ToString());
+                    writer.WriteAttributeString("y", CommentWindow.Primary.Y.ToString());
+                    writer.WriteEndElement();
+                    writer.WriteStartElement("size");
+                    writer.WriteAttributeString("width", CommentWindow.Primary.Width.ToString());
+                    writer.WriteAttributeString("height", CommentWindow.Primary.Height.ToString());
+                    writer.WriteEndElement();
+                    writer.WriteEndElement();
                 }
                 if (CommentWindow.Secondary != null)
                 {
-                    h.WriteStartElement("ratio1");
-                    h.WriteStartElement("location");
-                    h.WriteAttributeString("x", CommentWindow.Secondary.X.ToString());
-                    h.WriteAttributeString("y", CommentWindow.Secondary.Y.ToString());
-                    h.WriteEndElement();
-                    h.WriteStartElement("size");
-                    h.WriteAttributeString("width", CommentWindow.Secondary.Width.ToString());
-                    h.WriteAttributeString("height", CommentWindow.Secondary.Height.ToString());
-                    h.WriteEndElement();
-                    h.WriteEndElement();
+                    writer.WriteStartElement("ratio1");
+                    writer.WriteStartElement("location");
+                    writer.WriteAttributeString("x", CommentWindow.Secondary.X.ToString());
+                    writer.WriteAttributeString("y", CommentWindow.Secondary.Y.ToString());
+                    writer.WriteEndElement();
+                    writer.WriteStartElement("size");
+                    writer.WriteAttributeString("width", CommentWindow.Secondary.Width.ToString());
+                    writer.WriteAttributeString("height", CommentWindow.Secondary.Height.ToString());
+                    writer.WriteEndElement();
+                    writer.WriteEndElement();
                 }
-                h.WriteEndElement();
-                h.WriteStartElement("recentfiles");
+                writer.WriteEndElement();
+                writer.WriteStartElement("recentfiles");
                 // The count attribute is written only for information; Load ignores it and counts
                 // the child elements.
-                h.WriteAttributeString("count", RecentFiles.Count.ToString());
+                writer.WriteAttributeString("count", RecentFiles.Count.ToString());
                 // The value attribute holds the list limit, not the number of entries.
-                h.WriteAttributeString("value", MaxRecentFiles.ToString());
-                foreach (string i in RecentFiles)
+                writer.WriteAttributeString("value", MaxRecentFiles.ToString());
+                foreach (string recentFile in RecentFiles)
                 {
-                    h.WriteStartElement("recentfile");
-                    h.WriteAttributeString("path", i);
-                    h.WriteEndElement();
+                    writer.WriteStartElement("recentfile");
+                    writer.WriteAttributeString("path", recentFile);
+                    writer.WriteEndElement();
                 }
-                h.WriteEndElement();
-                h.WriteStartElement("recenturls");
-                h.WriteAttributeString("count", RecentUrls.Count.ToString());
-                h.WriteAttributeString("value", MaxRecentUrls.ToString());
-                foreach (string j in RecentUrls)
+                writer.WriteEndElement();
+                writer.WriteStartElement("recenturls");
+                writer.WriteAttributeString("count", RecentUrls.Count.ToString());
+                writer.WriteAttributeString("value", MaxRecentUrls.ToString());
+                foreach (string recentUrl in RecentUrls)
                 {
-                    h.WriteStartElement("recenturl");
-                    h.WriteAttributeString("url", j);
-                    h.WriteEndElement();
+                    writer.WriteStartElement("recenturl");
+                    writer.WriteAttributeString("url", recentUrl);
+                    writer.WriteEndElement();
                 }
-                h.WriteEndElement();
-                h.WriteStartElement("checkupdate");
-                h.WriteAttributeString("value", CheckUpdate.ToString());
-                h.WriteEndElement();
-                h.WriteStartElement("ignoredupdate");
+                writer.WriteEndElement();
+                writer.WriteStartElement("checkupdate");
+                writer.WriteAttributeString("value", CheckUpdate.ToString());
+                writer.WriteEndElement();
+                writer.WriteStartElement("ignoredupdate");
                 // IgnoredUpdate is written as an attribute value; Load reads it back only when the
                 // element exists.
-                h.WriteAttributeString("value", IgnoredUpdate);
-                h.WriteEndElement();
-                h.WriteEndElement();
-                h.WriteEndDocument();
-                h.Close();
+                writer.WriteAttributeString("value", IgnoredUpdate);
+                writer.WriteEndElement();
+                writer.WriteEndElement();
+                writer.WriteEndDocument();
+                writer.Close();
 
 
 
                 //Save array to file
                 //Make sure that directory exists
-                string k = System.IO.Path.GetDirectoryName(f);
+                string directory = System.IO.Path.GetDirectoryName(path);
                 // GetDirectoryName returns an empty string or null for a bare file name, which
                 // makes these calls throw and the save return false.
-                if (!System.IO.Directory.Exists(k))
+                if (!System.IO.Directory.Exists(directory))
                 {
-                    System.IO.Directory.CreateDirectory(k);
+                    System.IO.Directory.CreateDirectory(directory);
                 }
 
                 //Create or overwrite file
-                System.IO.StreamWriter l = new System.IO.StreamWriter(f, false, System.Text.Encoding.UTF8);
+                System.IO.StreamWriter file = new System.IO.StreamWriter(path, false, System.Text.Encoding.UTF8);
                 // The buffered bytes are turned back into text and written through a UTF-8 writer,
                 // replacing any earlier content of the file.
-                l.Write(global::Spots.Utf8Text.Decode(g.ToArray()));
-                l.Close();
+                file.Write(global::Spots.Utf8Text.Decode(buffer.ToArray()));
+                file.Close();
 
                 //Save has been successful
                 return true;
@@ -496,7 +496,7 @@ namespace Configuration
         /// <summary>
         /// Reset settings
         /// </summary>
-        internal bool ResetToDefaults(string f)
+        internal bool ResetToDefaults(string path)
         {
             // Stamping the running version means the defaults written now will not be reset again
             // by the version check in Load.
@@ -538,29 +538,29 @@ namespace Configuration
             CheckUpdate = true;
 
             //Save settings to file
-            return Save(f);
+            return Save(path);
         }
 
         /// <summary>
         /// Insert emtry at the top of the list of most recently loaded files.
         /// </summary>
-        internal void AddRecentFile(string f)
+        internal void AddRecentFile(string path)
         {
             // At most one existing copy is removed, which is enough because the list never holds
             // duplicates; the loop breaks at once, so changing the list while enumerating does not
             // throw.
-            foreach (string g in RecentFiles)
+            foreach (string entry in RecentFiles)
             {
-                if (g == f)
+                if (entry == path)
                 {
-                    RecentFiles.Remove(g);
+                    RecentFiles.Remove(entry);
                     break;
                 }
             }
             // The newest entry is at index zero. With a limit of 5 and 5 entries, adding a sixth
             // new path drops the entry at index 5, the oldest. A limit of zero or less leaves the
             // list empty after each add.
-            RecentFiles.Insert(0, f);
+            RecentFiles.Insert(0, path);
 
             //Limit size
             while (RecentFiles.Count > MaxRecentFiles)
@@ -572,19 +572,19 @@ namespace Configuration
         /// <summary>
         /// Insert emtry at the top of the list of most recently loaded urls.
         /// </summary>
-        internal void AddRecentUrl(string f)
+        internal void AddRecentUrl(string url)
         {
             // Same rule as AddRecentFile: one matching entry is moved to the front, and the oldest
             // entries are trimmed beyond MaxRecentUrls.
-            foreach (string g in RecentUrls)
+            foreach (string entry in RecentUrls)
             {
-                if (g == f)
+                if (entry == url)
                 {
-                    RecentUrls.Remove(g);
+                    RecentUrls.Remove(entry);
                     break;
                 }
             }
-            RecentUrls.Insert(0, f);
+            RecentUrls.Insert(0, url);
 
             //Limit size
             while (RecentUrls.Count > MaxRecentUrls)
@@ -626,14 +626,14 @@ namespace Configuration
         /// <summary>
         /// Compare two version numbers.
         /// </summary>
-        public static int CompareVersions(string f, string g)
+        public static int CompareVersions(string first, string second)
         {
             // Each version is wrapped in a two-item array with an empty second item, the shape the
             // comparer takes; a result of -1 means the first version is older.
-            string[] h = new string[2] { f, "" };
-            string[] i = new string[2] { g, "" };
-            global::Controls.VersionComparer j = new global::Controls.VersionComparer();
-            return j.Compare(h, i);
+            string[] firstVersion = new string[2] { first, "" };
+            string[] secondVersion = new string[2] { second, "" };
+            global::Controls.VersionComparer comparer = new global::Controls.VersionComparer();
+            return comparer.Compare(firstVersion, secondVersion);
         }
     }
 }
