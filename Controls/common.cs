@@ -692,7 +692,7 @@ namespace Configuration
             this.version = "1.5";
             this.name = null;
 
-            for (int side = 0; side < 4; side++)
+            for (int side = 0; side < Direction.DirectionCount; side++)
             {
                 this.images[side] = null;
                 this.hotSpots[side] = new HotSpot[HotSpot.MaxBoxes];
@@ -989,7 +989,7 @@ namespace Configuration
 
             string[] sideNames = new string[] { "north", "east", "south", "west" };
 
-            for (int side = 0; side < 4; side++)
+            for (int side = 0; side < Direction.DirectionCount; side++)
             {
                 XmlNode sideNode = point.SelectSingleNode(sideNames[side]);
 
@@ -1097,7 +1097,7 @@ namespace Configuration
             string[] sideNames;
             sideNames = new string[] { "north", "east", "south", "west" };
 
-            for (int side = 0; side < 4; side++)
+            for (int side = 0; side < Direction.DirectionCount; side++)
             {
                 writer.WriteStartElement(sideNames[side]);
                 writer.WriteElementString("img", this.images[side]);

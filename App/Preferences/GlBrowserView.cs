@@ -425,7 +425,7 @@ public class GlBrowserView : GlPanel
 				if(HPBool)
 				{
 					QueryPerformanceCounter(ref currenttime);
-					animationtime = (float)(currenttime-lastTime)/(float)elapsedticks;
+					animationtime = (float)(currenttime-lastTime)/elapsedticks;
 				}else
 				{
 					animationtime=(timeGetTime()-animationstarttime)/1000.0f;

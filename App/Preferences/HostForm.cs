@@ -110,9 +110,7 @@ namespace App.Preferences
 		{
             if (this.InvokeRequired)
 			{
-				EntryHandler voidDel = new EntryHandler(RelayData);
-                object[] voidParams = new object[2] { sender, e };
-				this.BeginInvoke(voidDel, voidParams);
+				this.BeginInvoke(new EntryHandler(RelayData), new object[2] { sender, e });
 			}
 			else
 			{
@@ -132,9 +130,7 @@ namespace App.Preferences
 		{
 			if(this.InvokeRequired)
 			{
-				PairHandler voidDel = new PairHandler(ExecutePair);
-				object[] voidParams = new object[2] {first, second};
-				this.Invoke(voidDel, voidParams);
+				this.Invoke(new PairHandler(ExecutePair), new object[2] {first, second});
 			}
 			else
 			{
@@ -148,9 +144,7 @@ namespace App.Preferences
 		{
 			if(this.InvokeRequired)
 			{
-				StringHandler voidDel = new StringHandler(ExecuteCommand);
-				object[] voidParams = new object[1] {command};
-				this.Invoke(voidDel, voidParams);
+				this.Invoke(new StringHandler(ExecuteCommand), new object[1] {command});
 			}
 			else
 			{

@@ -906,8 +906,8 @@ namespace App.Preferences
 					break;
 				case WM_SYSCOMMAND:
 					// The low four bits of the command are used by the system, so they are masked off.
-					int intSentID = (int)msg.WParam & 0xFFF0;
-					switch (intSentID)
+					int command = (int)msg.WParam & 0xFFF0;
+					switch (command)
 					{
 						// Minimize never applies to this form: it is forced back to Normal, and
 						// only the toolbar form is minimized, and only while input is not locked.
@@ -1037,13 +1037,13 @@ namespace App.Preferences
 				// chrome: bottom panel, caption, menu and two borders. For example, a width of 648
 				// with 4-pixel borders and a ratio of 1.6 gives an image height of 640 / 1.6 =
 				// 400, to which the chrome heights are added.
-				int height = (int)System.Math.Round((double)((float)(width - 2 * LayoutMetrics.GetBorderSize().Width) / ratio + (float)this.bottomPanel.Height + (float)LayoutMetrics.GetCaptionHeight() + (float)LayoutMetrics.GetMenuHeight() + (float)(2 * LayoutMetrics.GetBorderSize().Height)));
+				int height = (int)System.Math.Round((width - 2 * LayoutMetrics.GetBorderSize().Width) / ratio + this.bottomPanel.Height + LayoutMetrics.GetCaptionHeight() + LayoutMetrics.GetMenuHeight() + 2 * LayoutMetrics.GetBorderSize().Height);
 				// Heights taller than the virtual screen are clamped, and the width is recomputed
 				// from the clamped height so the image keeps its ratio.
 				if (height > SystemInformation.VirtualScreen.Height)
 				{
 					height = SystemInformation.VirtualScreen.Height;
-					width = (int)System.Math.Round((double)(((float)height - (float)LayoutMetrics.GetCaptionHeight() - (float)LayoutMetrics.GetMenuHeight() - (float)this.bottomPanel.Height - (float)(2 * LayoutMetrics.GetBorderSize().Height)) * ratio)) + 2 * LayoutMetrics.GetBorderSize().Width;
+					width = (int)System.Math.Round((height - LayoutMetrics.GetCaptionHeight() - LayoutMetrics.GetMenuHeight() - this.bottomPanel.Height - 2 * LayoutMetrics.GetBorderSize().Height) * ratio) + 2 * LayoutMetrics.GetBorderSize().Width;
 				}
 				this.Size = new Size(width, height);
 			}
@@ -1202,17 +1202,17 @@ namespace App.Preferences
 					// Minimum size: 328 pixels wide, with the height following the project ratio.
 					// The 8 and 76 are the horizontal and vertical chrome used throughout this
 					// method. For example, a ratio of 1.6 gives (328 - 8) / 1.6 + 76 = 276.
-					height = (int)((float)(width - 8) / this.controller.projectManager.GetCurrentProject().GetAspectRatio().ToCode()) + 76;
+					height = (int)((width - 8) / this.controller.projectManager.GetCurrentProject().GetAspectRatio().ToCode()) + 76;
 					this.MinimumSize = new System.Drawing.Size(width, height);
 					width = screen.WorkingArea.Width;
-					height = (int)((float)(width - 8) / this.controller.projectManager.GetCurrentProject().GetAspectRatio().ToCode()) + 76;
+					height = (int)((width - 8) / this.controller.projectManager.GetCurrentProject().GetAspectRatio().ToCode()) + 76;
 					// The maximized bounds fill the working-area width unless that makes the
 					// window too tall. In that case the height is capped and the width is derived
 					// back from the ratio, so maximizing never distorts the image.
 					if (height > screen.WorkingArea.Height)
 					{
 						height = screen.WorkingArea.Height;
-						width = (int)((float)(height - 76) * this.controller.projectManager.GetCurrentProject().GetAspectRatio().ToCode()) + 8;
+						width = (int)((height - 76) * this.controller.projectManager.GetCurrentProject().GetAspectRatio().ToCode()) + 8;
 					}
 					this.MaximizedBounds = new System.Drawing.Rectangle(screen.WorkingArea.Left, screen.WorkingArea.Top, width, height);
 				}
@@ -2168,7 +2168,7 @@ namespace App.Preferences
 			{
 				value = 100;
 			}
-			this.downloadProgressBar.Value = (int)value;
+			this.downloadProgressBar.Value = value;
 			this.downloadProgressBar.Refresh();
 			// DoEvents lets the bar repaint during a long operation on the UI thread, but it also
 			// lets other queued input run inside this call.
@@ -2179,17 +2179,15 @@ namespace App.Preferences
 		{
 			if (this.downloadProgressBar.InvokeRequired)
 			{
-				AdvanceProgressDelegate handler = new AdvanceProgressDelegate(this.AdvanceProgress);
-				object[] array = new object[]
+				this.Invoke(new AdvanceProgressDelegate(this.AdvanceProgress), new object[]
 				{
 					value
-				};
-				this.Invoke(handler, array);
+				});
 				return;
 			}
 			// Adds to the current value. Overshoot is clamped by SetProgress, so repeated
 			// increments stop at 100.
-			this.SetProgress((short)(this.downloadProgressBar.Value + (int)value));
+			this.SetProgress((short)(this.downloadProgressBar.Value + value));
 		}
 
 		private void MainForm_MenuComplete(object sender, EventArgs e)

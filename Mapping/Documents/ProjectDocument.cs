@@ -455,7 +455,7 @@ namespace Mapping.Documents
 
       // write the string to an XML object...
       string xmlString = Encoding.UTF8.GetString(stringData);
-      xmlDoc.LoadXml(xmlString.ToString());
+      xmlDoc.LoadXml(xmlString);
 
 
       // read the document into the project object...
