@@ -26,7 +26,7 @@ public class GlBrowserView : GlPanel
 		/// <summary>
 		/// Set in CreateContext: 85 when the display's refresh rate is zero, otherwise that value.
 		/// </summary>
-		float zoomspeed; //How fast the browser zooms
+		float refreshRate;
 		int bitmapWidth; 
 		int bitmapHeight;
 		float scrollOffset;
@@ -114,10 +114,10 @@ public class GlBrowserView : GlPanel
 		{
 			if(Displays.GetDisplay(DisplayIndex).Refresh==0)
 			{
-				zoomspeed = 85.0f;
+				refreshRate = 85.0f;
 			}else
 			{
-				zoomspeed = Displays.GetDisplay(DisplayIndex).Refresh;
+				refreshRate = Displays.GetDisplay(DisplayIndex).Refresh;
 			}
 
 			bitmapWidth = 1024;
